@@ -1,0 +1,134 @@
+using System;
+using GoogleMobileAds; //must include
+using GoogleMobileAds.Api;
+using UnityEngine;
+/// <summary>
+/// Wraps one AdMob InterstitialAd. The object is kept between loads and is rebuilt only after a
+/// loaded ad has been used up.
+/// </summary>
+[Serializable]
+public class AdmobInterstitial : AdsBase
+{
+	[Header("Android")]
+	public string AndroidInterstitialID;
+
+	[Header("IOS")]
+	public string IOSInterstitialID;
+
+	private InterstitialAd interstitial;
+	private string InterstitialID = "unexpected_platform";
+
+	public override void Initialize()
+	{
+		InterstitialID = AndroidInterstitialID;
+
+		base.Initialize();
+
+		AdapterName = "AdmobInterstitial";
+	}
+
+	/// <summary>
+	/// Handlers are removed before the ad is destroyed, so a released ad cannot call back into this
+	/// adapter.
+	/// </summary>
+	public override void Destroy()
+	{
+		if (interstitial != null)
+		{
+			interstitial.OnAdLoaded -= OnAdLoaded ;
+			interstitial.OnAdFailedToLoad -= OnAdFailedToLoad;
+			interstitial.OnAdClosed -= OnAdClosed ;
+			interstitial.OnAdOpening -= OnAdOpened;
+			interstitial.Destroy();
+
+			interstitial = null;
+		}
+	}
+
+    public override void RequestAd()
+    {
+		// Only one load runs at a time. RetryQuest and OnAdLoaded clear the flag.
+		if (isLoadingAd) return;
+
+		isLoadingAd = true;
+		isLoadedAd = false;
+ 
+		// A loaded interstitial is torn down so that the next request loads into a fresh object.
+		if (interstitial != null && interstitial.IsLoaded())
+			Destroy();
+
+        if(interstitial == null)
+        {
+			interstitial = new InterstitialAd(InterstitialID);
+
+			interstitial.OnAdLoaded += OnAdLoaded;
+			interstitial.OnAdFailedToLoad += OnAdFailedToLoad;
+			interstitial.OnAdClosed += OnAdClosed;
+			interstitial.OnAdOpening += OnAdOpened;
+		}
+
+		AdRequest request = new AdRequest.Builder().Build();
+
+        interstitial.LoadAd(request);
+
+    }
+
+    public override void ShowAd()
+    {
+        if(IsAdReady())
+        {
+			interstitial.Show();
+			Debug.Log("Show Admob rewarded");
+
+        }
+
+    }
+    public override bool IsAdReady()
+    {
+		Debug.Log("IsAdReady:" + (interstitial != null && interstitial.IsLoaded()));
+		return interstitial != null && interstitial.IsLoaded();
+    }
+
+	/// <summary>
+	/// The flag is cleared first so the delayed RequestAd gets past its guard. CancelInvoke keeps
+	/// at most one retry pending, 5 s out.
+	/// </summary>
+	void RetryQuest()
+	{
+		isLoadingAd = false;
+		CancelInvoke("RequestAd");
+		Invoke("RequestAd", 5);
+	}
+
+	public void OnAdLoaded(object sender, EventArgs args)
+	{
+		isLoadedAd = true;
+		isLoadingAd = false;
+
+		Debug.Log("AdmobInterstitial OnAdLoaded:" + args.ToString());
+
+	}
+	public void OnAdFailedToLoad(object sender, EventArgs args)
+	{
+		RetryQuest();
+
+		Debug.Log("AdmobInterstitial OnAdFailedToLoad:" + args.ToString());
+
+	}
+	public void OnAdOpened(object sender, EventArgs args)
+	{
+		Debug.Log("AdmobInterstitial OnAdOpened:" + args.ToString());
+	}
+	/// <summary>
+	/// A closed interstitial cannot be shown again, so the next one is requested.
+	/// </summary>
+	public void OnAdClosed(object sender, EventArgs args)
+	{
+		RetryQuest();
+
+		Debug.Log("AdmobInterstitial OnAdClosed:" + args.ToString());
+	}
+
+
+
+}

@@ -1,0 +1,80 @@
+using UnityEngine;
+using System;
+using System.Collections.Generic;
+using Common.Cryptography;
+using Common;
+using JalvaTia;
+using System.Diagnostics;
+///
+///	IReadStair 
+/// 
+///	IReadStair定义了读表结构的方法。一定要确保读表程序源文件和数据表文件的对应性
+
+public class IReadStair : IRead {
+	public string Path;
+	public bool DumpFlag;
+	private enum ResourceTableColumn {
+		OldPath=0,
+		NewPath = 1,
+		GoodsName=2,
+	}	
+	/// <summary>
+	/// Entries are plain IData, so callers get no extra fields.
+	/// </summary>
+	private List<IData> ListData = new List<IData>();
+	void Awake () {
+	
+		ReadConfigure ();
+		
+	}
+	private void ReadConfigure() {
+		List<List<string>> src = UtilityFile.DecodeByTextAsset(Path,GlobalManager.ConfigDataEncryptKey);
+		// A failed decode leaves the table empty, so every lookup returns null.
+		if (null == src)return;
+		try {
+			for (int j=0, l=src.Count; j<l; j ++) {			
+				List<string> itmStr = src [j];			
+				IData tmpData = new IData();
+				tmpData.elementType = ElementType.stair;
+				tmpData.DataName = itmStr [(int)ResourceTableColumn.GoodsName];
+				string Old = itmStr [(int)ResourceTableColumn.OldPath];
+				// An empty old-path cell gives one empty entry.
+				string[] OldArry=Old.Split ('|');
+				for (int i = 0; i < OldArry.Length; i++) {
+					tmpData.ListOldPath.Add (OldArry[i]);
+
+				}
+				string New = itmStr [(int)ResourceTableColumn.NewPath];
+				// A blank new-path cell adds nothing.
+				if (New != string.Empty) {
+					string[] NewArry=New.Split ('|');
+					for (int i = 0; i < NewArry.Length; i++) {
+						tmpData.ListNewPath.Add (NewArry[i]);
+					}
+				}
+				ListData.Add(tmpData);
+				if (this.DumpFlag) {
+					tmpData.Dump();
+				}	
+			}
+		} catch (Exception exc) {
+			StackTrace ss =new StackTrace();
+			Log.E (ss.GetFrame (0).ToString () + exc.Message);
+		} 
+	}
+	/// <summary>
+	/// Returns the first entry with a matching name, or null.
+	/// </summary>
+	public override IData GetData(string DataName) {
+		for (int i = 0; i < this.ListData.Count; i++) {
+			IData org =this.ListData[i];
+			if(org.DataName == DataName)
+			{
+				return org;
+
+			}
+			
+		}
+		return null;
+	}
+}

@@ -1,0 +1,37 @@
+using System.Collections;
+using JalvaTia;
+using UnityEngine;
+using UnityEngine.UI;
+using TMPro;
+
+public class  Message : MonoBehaviour {
+
+	public float ShowTime;
+    public TextMeshProUGUI TextMessage;
+    
+    void Start () {
+		// Subscribed in Start, before the object hides itself, so messages still arrive while it
+		// is inactive.
+		NotificationDelegateCenter.DefaultCenter.addEventListener(MsgEvent.MsgMessage, doEventShowMessage);
+		this.gameObject.SetActive(false);
+
+    }
+
+	void doEventShowMessage(Notification notification)
+	{
+		Hashtable data = notification.data;
+		string context = (string)data["message"];
+		Debug.Log("context:" + context);
+		TextMessage.text = context;
+		gameObject.SetActive(true);
+		// Each message starts its own timer, so an earlier timer can hide a later message early.
+		StartCoroutine(ShowMessage());
+	}
+
+
+    IEnumerator ShowMessage()
+	{
+		yield return new WaitForSeconds(ShowTime);
+		gameObject.SetActive(false);
+	}
+}

@@ -3,6 +3,7 @@ using System.IO;
 using Common.Cryptography;
 using System.Collections.Generic;
 using System.Diagnostics;
+using Debug = UnityEngine.Debug;
 using System;
 public class IReadSrcMap : MonoBehaviour {
 	// Use this for initialization

@@ -18,6 +18,7 @@ namespace UnityEngine
         /// <summary>Unloads every object (a new scene): used by the host between runs.</summary>
         public static void Reset()
         {
+            foreach (var g in roots.ToList()) DestroyNow(g);
             roots.Clear(); destroyQueue.Clear(); timers.Clear();
             Time.time = 0; Time.timeScale = 1; Time.frameCount = 0;
             Input.axes.Clear();

@@ -2,7 +2,7 @@ using System.Collections.Generic;
 using UnityEngine;
 using TMPro;
 
-public class StartLoadPanel : MonoBehaviour
+public class UIPaneSave : MonoBehaviour
 {
     public int MaxLoadDataCount;
     public GameObject PrefabsSaveCell;
@@ -38,10 +38,13 @@ public class StartLoadPanel : MonoBehaviour
     }
 
     /// <summary>
-    /// Reloads every slot from storage so deletes or saves appear without rebuilding the cells.
+    /// Shows the panel and reloads every slot from storage so deletes or saves appear without
+    /// rebuilding the cells.
     /// </summary>
-    private void SetLoadMode(LoadSaveMode mode)
+    public void SetLoadMode(LoadSaveMode mode)
     {
+        gameObject.SetActive(true);
+
         for (int i = 0; i < ListSaveCell.Count; i++)
         {
             USaveCell cell = ListSaveCell[i];

@@ -10,6 +10,8 @@ public class IReadSrcUnit : MonoBehaviour {
 	private resoucesData SrcData;
 	private Sprite[] listSprite;
 	void Awake () {
+		LoadMap(MapPath);
+		listSprite = Resources.LoadAll<Sprite>(SrcData.source);
 	}
 	void Start () {
 

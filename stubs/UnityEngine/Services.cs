@@ -160,8 +160,18 @@ namespace UnityEngine
             {
                 var p = base.CreateProperty(member, ms);
                 p.Readable = p.Writable = true;
+                // Like Unity, a null string is written as "" and a null list as [].
+                if (p.PropertyType == typeof(string) || p.PropertyType.IsGenericType && p.PropertyType.GetGenericTypeDefinition() == typeof(List<>))
+                    p.ValueProvider = new NotNull(p.ValueProvider, p.PropertyType);
                 return p;
             }
+        }
+        class NotNull : IValueProvider
+        {
+            readonly IValueProvider inner; readonly Type type;
+            public NotNull(IValueProvider inner, Type type) { this.inner = inner; this.type = type; }
+            public object GetValue(object target) => inner.GetValue(target) ?? (type == typeof(string) ? "" : Activator.CreateInstance(type));
+            public void SetValue(object target, object value) => inner.SetValue(target, value);
         }
         static readonly JsonSerializerSettings settings = new JsonSerializerSettings
         {
@@ -207,8 +217,9 @@ namespace UnityEngine
             catch (Exception e) { failure = (e.InnerException ?? e).Message; data = new byte[0]; }
         }
         public bool isDone { get { if (request.IsCompleted) Finish(); return request.IsCompleted; } }
-        public string error { get { request.Wait(TimeSpan.FromSeconds(25)); Finish(); return failure; } }
-        public byte[] bytes { get { request.Wait(TimeSpan.FromSeconds(25)); Finish(); return data; } }
+        void Wait() { ((IAsyncResult)request).AsyncWaitHandle.WaitOne(TimeSpan.FromSeconds(25)); Finish(); }
+        public string error { get { Wait(); return failure; } }
+        public byte[] bytes { get { Wait(); return data; } }
         public string text => System.Text.Encoding.UTF8.GetString(bytes);
         public Texture2D texture => Texture2D.FromBytes(bytes);
         public void Dispose() { }

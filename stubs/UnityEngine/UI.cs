@@ -12,6 +12,7 @@ namespace UnityEngine.Events
     {
         public Object target;
         public string methodName;
+        public bool hasArgument, boolArgument;
     }
 
     [Serializable]
@@ -24,10 +25,14 @@ namespace UnityEngine.Events
         public void RemoveAllListeners() => listeners.Clear();
         /// <summary>Host side: wires a call as the scene's inspector would.</summary>
         public void AddPersistentListener(Object target, string methodName) => persistentCalls.Add(new PersistentCall { target = target, methodName = methodName });
+        public void AddPersistentListener(Object target, string methodName, bool argument) =>
+            persistentCalls.Add(new PersistentCall { target = target, methodName = methodName, hasArgument = true, boolArgument = argument });
         public void Invoke()
         {
             foreach (var p in persistentCalls.ToArray())
-                if (p.target) Engine.Call(p.target, p.methodName);
+                if (!p.target) continue;
+                else if (p.hasArgument) p.target.GetType().GetMethod(p.methodName, new[] { typeof(bool) }).Invoke(p.target, new object[] { p.boolArgument });
+                else Engine.Call(p.target, p.methodName);
             foreach (var l in (listeners ??= new List<UnityAction>()).ToArray()) l();
         }
     }

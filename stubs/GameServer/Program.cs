@@ -3,7 +3,7 @@ using System;
 using System.Globalization;
 using System.Threading;
 
-public static class Program
+static class ServerProgram
 {
     public static int Main(string[] args)
     {

@@ -87,9 +87,13 @@ public static class Program
 
     static string PathOf(GameObject g) => g.transform.parent == null ? g.name : PathOf(g.transform.parent.gameObject) + "/" + g.name;
 
-    /// <summary>The active object whose name, or the end of whose path, is NAME.</summary>
-    public static GameObject Find(string name) =>
-        Engine.AllObjects().Where(g => g.activeInHierarchy).LastOrDefault(g => g.name == name || PathOf(g).EndsWith("/" + name));
+    /// <summary>The active object whose name, or the end of whose path, is NAME: the last such, or with NAME#k the k-th as `look` lists them.</summary>
+    public static GameObject Find(string name)
+    {
+        var at = name.Split('#');
+        var all = Engine.AllObjects().Where(g => g.activeInHierarchy && (g.name == at[0] || PathOf(g).EndsWith("/" + at[0])));
+        return at.Length > 1 ? all.ElementAtOrDefault(int.Parse(at[1]) - 1) : all.LastOrDefault();
+    }
 
     /// <summary>The screen: every active object under NAME with its position, sprite and text.</summary>
     public static string Look(string name = null)
@@ -105,6 +109,8 @@ public static class Program
             string text = g.GetComponent<Text>()?.text ?? g.GetComponent<TMPro.TextMeshProUGUI>()?.text ?? g.GetComponent<InputField>()?.text;
             if (!string.IsNullOrEmpty(text)) sb.Append(" \"").Append(text.Replace("\n", "\\n")).Append('"');
             if (g.GetComponent<Button>() is Button b) sb.Append(b.interactable ? " <button>" : " <button off>");
+            if (g.GetComponent<Button>() != null && g.GetComponent<Image>() is Image im && im.color != Color.white) sb.Append(' ').Append(im.color);
+            foreach (var a in g.GetComponents<AudioSource>()) if (a.isPlaying) sb.Append(" {").Append(a.clip.name).Append(a.mute ? " muted}" : "}");
             sb.AppendLine();
             foreach (Transform child in g.transform) Walk(child.gameObject, depth + 1);
         }

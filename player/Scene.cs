@@ -337,6 +337,8 @@ public static class Scene
         load.PrefabsSaveCell = saveCell.gameObject;
         load.CellParent = Go("Cells", load.transform).transform;
         load.ContinueCell = SaveCell("ContinueCell", load.transform, start, nameof(StartPannel.onClickLoadAutoSaveGame));
+        load.ContinueCell.BtnDelete.SetActive(false); // the autosave row only loads
+        load.ContinueCell.BtnSave.SetActive(false);
         Toggle("BtnClose", load.transform, load.gameObject, false);
         start.LoadPanel = load;
         start.PanelStart = Go("PanelStart", start.transform);

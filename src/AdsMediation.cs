@@ -38,7 +38,7 @@ public class AdsMediation : MonoBehaviour, IAdsApater
         Initialize();
     }
 
-    void OnDestory()
+    void OnDestroy()
     {
 
         int count = ListAdsConfig.Count;

@@ -26,12 +26,13 @@ public class IAPManager : MonoBehaviour {
 		instance = this;
 		DataEncryption.Init(DataEncryptionKey);
 		IAPServerValidate.Instance.SetServerCallback(ServerCallback);
+		LoadHistoryOrder ();
 	}
 	
 	void Start () {
 		ChannelSDKPlugin.Instance.SetPaySuccessCallback(ChannelPaySuccess, true);
 		ChannelSDKPlugin.Instance.SetChargeRequestCallback (ChargeRequest, true);
-		LoadHistoryOrder ();
+		ChannelSDKPlugin.Instance.SetPayFailedCallback (ChannelPayFailed, true);
 
 	}
 	
@@ -47,8 +48,10 @@ public class IAPManager : MonoBehaviour {
 	}
 
 	CallBackFunction _SuccessCallBack;
+	CallBackContextFunction _FailedCallBack;
 	public void BuyProductID (string productID, CallBackFunction successCallBack, CallBackContextFunction failedCallBack) {
 		_SuccessCallBack = successCallBack;
+		_FailedCallBack = failedCallBack;
 
 		IAPPurchaser purchase = ListIAPPurchaser.Find(data => data.productId == productID);
 		if (purchase == null) {
@@ -90,7 +93,7 @@ public class IAPManager : MonoBehaviour {
 
 	void ChannelPaySuccess (object sender, MaxPaySuccessEventArgs args) {
 		MaxChannelSDK.ChannelPaySuccessData data = UnityEngine.JsonUtility.FromJson<MaxChannelSDK.ChannelPaySuccessData> (args.Message);
-		SaveOrderId (data);
+		SaveOrderId (data, true);
 		CurIAPData = data;
 		string sign = IAPMD5.GetMD5Hash (data.OrderId + "YOUR_IAP_SIGN_KEY");
 
@@ -99,6 +102,9 @@ public class IAPManager : MonoBehaviour {
 
 	void ChannelPayFailed(object sender, MaxPayFailedEventArgs args) {
 		CurPromotionData = null;
+		if (_FailedCallBack != null) {
+			_FailedCallBack (args.Message);
+		}
 	}
 
 	void ServerCallback(bool error, string msg){		
@@ -174,7 +180,7 @@ public class IAPManager : MonoBehaviour {
 				GlobalManager.DefaultCenter.GetKey (OpenDoor.KeyBlue, count2);
 				break;
 			case PromotionType.RedKey:
-				GlobalManager.DefaultCenter.GetKey (OpenDoor.KeyBlue, count2);
+				GlobalManager.DefaultCenter.GetKey (OpenDoor.KeyRed, count2);
 				break;
 			}			
 		}
@@ -213,7 +219,7 @@ public class IAPManager : MonoBehaviour {
 				GlobalManager.DefaultCenter.GetKey (OpenDoor.KeyBlue, count);
 				break;
 			case PromotionType.RedKey:
-				GlobalManager.DefaultCenter.GetKey (OpenDoor.KeyBlue, count);
+				GlobalManager.DefaultCenter.GetKey (OpenDoor.KeyRed, count);
 				break;
 			}
 

@@ -534,10 +534,9 @@ public class IGameManager : MonoBehaviour {
         if (wall.DataName == "fakewall")
         {
             // A fake wall blocks this step. Once its open animation ends the hero is unlocked and
-            // its call actions run.
+            // the unit runs its call actions.
             unit.OpenFakeWall(()=>{ 
                                         callBackFunction();
-                                        doCallAction(unit.iData.elementData.ListCallAction);
                                         AdjustWall();
                                   });
             return false;
@@ -1095,12 +1094,12 @@ public class IGameManager : MonoBehaviour {
     void doPerEvent(SpecialEvent special,CallBackFunction callBackFunction)
     {
         // A floor switch inside an event spawns with load=true, so the hero position comes from
-        // saved state, not from the stairs.
+        // saved state, not from the stairs. The step ends once the floor has spawned, and the lock
+        // that the landing's AfterMover released is taken again.
         if (special.targetlayer != null && special.targetlayer != string.Empty)
         {
             int layer =special.targetlayer.ToInt();
-            goMap(layer,true);
-            callBackFunction();
+            goMap(layer,true,()=>{flag_Moving = true; callBackFunction();});
             return;
         }
 
@@ -1248,7 +1247,7 @@ public class IGameManager : MonoBehaviour {
             // The moved unit's data leaves the source index at once and reaches the destination
             // only when the tween ends. A move onto a removed cell drops the data.
             ElementData OldElementData = _MapData.mapData[index];
-            _MapData.mapData[index] = new ElementData();
+            _MapData.mapData[index] = new ElementData(){element = string.Empty};
 
             MatrixUnit[row,col] = null;
             int targetRow = 0;
@@ -1599,7 +1598,7 @@ public class IGameManager : MonoBehaviour {
 		TestMapIndex%=readSrcMap.ListMap.Count;
 		SpawnMap(readSrcMap.ListMap[TestMapIndex],StairType.UpStair,false);    
 	}
-    public void goMap(int layer,bool load = false)
+    public void goMap(int layer,bool load = false,CallBackFunction callBackFunction = null)
     {
         // Going to the current floor does nothing and never calls the callback.
         if (TestMapIndex == layer)
@@ -1618,7 +1617,7 @@ public class IGameManager : MonoBehaviour {
                 
         TestMapIndex = layer;
         TestMapIndex%=readSrcMap.ListMap.Count;
-        SpawnMap(readSrcMap.ListMap[TestMapIndex],stairType,load);
+        SpawnMap(readSrcMap.ListMap[TestMapIndex],stairType,load,callBackFunction);
     }
 
     public int GetMapLayer()

@@ -106,8 +106,7 @@ public class RMBShopManager : MonoBehaviour
 
         bool normalshop = true;
 
-        // IsBeginnerGiftPromotion always returns false, so the beginner shop is always the one
-        // shown.
+        // The beginner shop shows until the beginner gift was bought.
         if (!IsBeginnerGiftPromotion()){
             normalshop = false;
         }
@@ -184,7 +183,8 @@ public class RMBShopManager : MonoBehaviour
 
     bool IsBeginnerGiftPromotion()
     {
-        return false;
+        string key = Common.Cryptography.CypherHelper.Encrypt(UIBeginnerGift.BeginnerGiftPromotion, GlobalManager.GetDataEncryptKey());
+        return PlayerPrefs.GetInt(key, 0) == 1;
     }
 
     /// <summary>

@@ -16,6 +16,7 @@ public class StartPannel : MonoBehaviour
     {
         JalvaTia.NotificationDelegateCenter.DefaultCenter.addEventListener(MsgEvent.MsgStartGame, doEventCloseSelf);
         JalvaTia.NotificationDelegateCenter.DefaultCenter.addEventListener(MsgEvent.MsgSound, doEventChangeSound);
+        ReflashSound();
 
         AudioManager.SharedInstance.PlayMusic("sound_main", true, 0.4f);
     }

@@ -11,7 +11,7 @@ public class UIPaneSave : MonoBehaviour
 
     private List<USaveCell> ListSaveCell = new List<USaveCell>();
 
-    void Start()
+    void Awake()
     {
         JalvaTia.NotificationDelegateCenter.DefaultCenter.addEventListener(MsgEvent.MsgReflashSaveLoad, doEventReflash);
 

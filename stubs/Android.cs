@@ -223,7 +223,10 @@ namespace com.max.channel.sdk
                     ["ProductId"] = productId,
                 }.ToString(Newtonsoft.Json.Formatting.None) });
             else
+            {   // the channel's own payment screen tells the buyer
+                UnityEngine.Debug.Log("ChannelPlugin Pay " + productId + ": unpaid (" + orderId + ")");
                 listener.Invoke("onPayFailed", new object[] { "unpaid: " + orderId });
+            }
         }
 
         public void OnPause() => UnityEngine.Debug.Log("ChannelPlugin OnPause");

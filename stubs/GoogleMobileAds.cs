@@ -1,4 +1,4 @@
-// Stand-in for Google Mobile Ads (GoogleMobileAds.Api): ads that load at once, and when shown open, grant a rewarded video's reward and close.
+// Stand-in for Google Mobile Ads (GoogleMobileAds.Api): ads that load at once (an empty ad unit id fails, as an invalid request), and when shown open, grant a rewarded video's reward and close.
 using System;
 
 namespace GoogleMobileAds.Api
@@ -24,6 +24,7 @@ namespace GoogleMobileAds.Api
     public class InterstitialAd
     {
         bool loaded;
+        readonly string adUnitId;
 
         public event EventHandler<EventArgs> OnAdLoaded;
         public event EventHandler<AdFailedToLoadEventArgs> OnAdFailedToLoad;
@@ -32,10 +33,12 @@ namespace GoogleMobileAds.Api
 
         public InterstitialAd(string adUnitId)
         {
+            this.adUnitId = adUnitId;
         }
 
         public void LoadAd(AdRequest request)
         {
+            if (string.IsNullOrEmpty(adUnitId)) { OnAdFailedToLoad?.Invoke(this, new AdFailedToLoadEventArgs()); return; }
             loaded = true;
             OnAdLoaded?.Invoke(this, EventArgs.Empty);
         }
@@ -73,6 +76,7 @@ namespace GoogleMobileAds.Api
 
         public void LoadAd(AdRequest request, string adUnitId)
         {
+            if (string.IsNullOrEmpty(adUnitId)) { OnAdFailedToLoad?.Invoke(this, new AdFailedToLoadEventArgs()); return; }
             loaded = true;
             OnAdLoaded?.Invoke(this, EventArgs.Empty);
         }

@@ -37,9 +37,10 @@ namespace UnityEngine
 
     public static class Application
     {
-        static string FindData()
+        /// <summary>The Assets folder above the working directory, the program, or the project's own sources.</summary>
+        static string FindData([System.Runtime.CompilerServices.CallerFilePath] string source = "")
         {
-            foreach (var start in new[] { Directory.GetCurrentDirectory(), AppContext.BaseDirectory })
+            foreach (var start in new[] { Directory.GetCurrentDirectory(), AppContext.BaseDirectory, Path.GetDirectoryName(source) })
                 for (var d = new DirectoryInfo(start); d != null; d = d.Parent)
                     if (Directory.Exists(Path.Combine(d.FullName, "Assets", "Resources"))) return Path.Combine(d.FullName, "Assets");
             return Path.GetFullPath("Assets");
@@ -195,7 +196,8 @@ namespace UnityEngine
     /// <summary>WWW: a real HTTP GET (the ordinary proxy variables apply), done on the frame loop.</summary>
     public class WWW : IDisposable
     {
-        static readonly HttpClient client = new HttpClient(new HttpClientHandler { UseProxy = true }) { Timeout = TimeSpan.FromSeconds(20) };
+        static HttpClient client;
+        static string proxy;   // http_proxy as the client was made with: a new value makes a new client
         readonly Task<HttpResponseMessage> request;
         byte[] data;
         string failure;
@@ -203,6 +205,9 @@ namespace UnityEngine
         public WWW(string url)
         {
             this.url = url;
+            string p = Environment.GetEnvironmentVariable("http_proxy");
+            if (client == null || p != proxy)
+                client = new HttpClient(new HttpClientHandler { UseProxy = true, Proxy = (proxy = p) == null ? null : new System.Net.WebProxy(p) }) { Timeout = TimeSpan.FromSeconds(20) };
             request = client.GetAsync(url);
         }
         void Finish()

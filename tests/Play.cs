@@ -48,3 +48,21 @@ public sealed class Play : IDisposable
         if (!keep) Directory.Delete(Dir, true);
     }
 }
+
+/// <summary>Tests against the game server stand-in, which the game reaches through http_proxy.</summary>
+public abstract class Served : IDisposable
+{
+    protected readonly GameServer server = new GameServer(0);
+
+    protected Served()
+    {
+        server.Start();
+        Environment.SetEnvironmentVariable("http_proxy", server.ProxyUrl);
+    }
+
+    public void Dispose()
+    {
+        Environment.SetEnvironmentVariable("http_proxy", null);
+        server.Stop();
+    }
+}

@@ -10,22 +10,8 @@ using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
 
-public class PurchaseTests : IDisposable
+public class PurchaseTests : Served
 {
-    readonly GameServer server = new GameServer(0);
-
-    public PurchaseTests()
-    {
-        server.Start();
-        Environment.SetEnvironmentVariable("http_proxy", server.ProxyUrl);
-    }
-
-    public void Dispose()
-    {
-        Environment.SetEnvironmentVariable("http_proxy", null);
-        server.Stop();
-    }
-
     /// <summary>Frames, with real time between them for the server stand-in's replies, until done.</summary>
     internal static void Until(Play play, Func<bool> done)
     {

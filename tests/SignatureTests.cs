@@ -4,22 +4,8 @@ using System.Threading;
 using UnityEngine;
 using Xunit;
 
-public class SignatureTests : IDisposable
+public class SignatureTests : Served
 {
-    readonly GameServer server = new GameServer(0);
-
-    public SignatureTests()
-    {
-        server.Start();
-        Environment.SetEnvironmentVariable("http_proxy", server.ProxyUrl);
-    }
-
-    public void Dispose()
-    {
-        Environment.SetEnvironmentVariable("http_proxy", null);
-        server.Stop();
-    }
-
     /// <summary>Game time, once the server stand-in has had the request for path (real time) and answered.</summary>
     void Wait(Play play, string path, string wait)
     {

@@ -218,17 +218,11 @@ namespace DG.Tweening
 
     public static class ShortcutExtensions
     {
-        static Vector3 Lerp(Vector3 a, Vector3 b, float f) =>
-            new Vector3(a.x + (b.x - a.x) * f, a.y + (b.y - a.y) * f, a.z + (b.z - a.z) * f);
-
-        static Color Lerp(Color a, Color b, float f) =>
-            new Color(a.r + (b.r - a.r) * f, a.g + (b.g - a.g) * f, a.b + (b.b - a.b) * f, a.a + (b.a - a.a) * f);
-
         public static Tweener DOLocalMove(this Transform target, Vector3 endValue, float duration) =>
             new Tweener(target, duration, () =>
             {
                 Vector3 from = target.localPosition;
-                return f => target.localPosition = Lerp(from, endValue, f);
+                return f => target.localPosition = Vector3.LerpUnclamped(from, endValue, f);
             });
 
         public static Tweener DOScale(this Transform target, float endValue, float duration) =>
@@ -236,28 +230,28 @@ namespace DG.Tweening
             {
                 Vector3 from = target.localScale;
                 Vector3 to = new Vector3(endValue, endValue, endValue);
-                return f => target.localScale = Lerp(from, to, f);
+                return f => target.localScale = Vector3.LerpUnclamped(from, to, f);
             });
 
         public static Tweener DOColor(this SpriteRenderer target, Color endValue, float duration) =>
             new Tweener(target, duration, () =>
             {
                 Color from = target.color;
-                return f => target.color = Lerp(from, endValue, f);
+                return f => target.color = Color.Lerp(from, endValue, f);
             });
 
         public static Tweener DOColor(this Image target, Color endValue, float duration) =>
             new Tweener(target, duration, () =>
             {
                 Color from = target.color;
-                return f => target.color = Lerp(from, endValue, f);
+                return f => target.color = Color.Lerp(from, endValue, f);
             });
 
         public static Tweener DOColor(this Text target, Color endValue, float duration) =>
             new Tweener(target, duration, () =>
             {
                 Color from = target.color;
-                return f => target.color = Lerp(from, endValue, f);
+                return f => target.color = Color.Lerp(from, endValue, f);
             });
 
         public static int DOKill(this Component target, bool complete = false) => DOTween.Kill(target, complete);

@@ -341,6 +341,8 @@ public static class Scene
         load.ContinueCell.BtnSave.SetActive(false);
         Toggle("BtnClose", load.transform, load.gameObject, false);
         start.LoadPanel = load;
+        // The HUD's save button opens the load panel in its save mode (a listener: a persistent call can't carry the enum).
+        Btn("BtnSave", hud, null, null).onClick.AddListener(() => load.SetLoadMode(LoadSaveMode.SaveCover));
         start.PanelStart = Go("PanelStart", start.transform);
         Btn("BtnStart", start.PanelStart.transform, start, nameof(StartPannel.OnClickStart));
         Btn("BtnLoad", start.PanelStart.transform, start, nameof(StartPannel.onClickOpenLoadPanel));

@@ -186,19 +186,19 @@ public class SData
     }
 
     /// <summary>
-    /// Uses a strict greater-than: KeyEnough(type, 0) is true when at least one key is held.
+    /// True when at least value keys of the type are held.
     /// </summary>
     public bool KeyEnough(OpenDoor keyType, int value)
     {
-        if (keyType == OpenDoor.KeyYellow && KeyYellow > value)
+        if (keyType == OpenDoor.KeyYellow && KeyYellow >= value)
         {
             return true;
         }
-        else if (keyType == OpenDoor.KeyBlue && KeyBlue > value)
+        else if (keyType == OpenDoor.KeyBlue && KeyBlue >= value)
         {
             return true;
         }
-        else if (keyType == OpenDoor.KeyRed && KeyRed > value)
+        else if (keyType == OpenDoor.KeyRed && KeyRed >= value)
         {
             return true;
         }

@@ -8,6 +8,7 @@ public class  Message : MonoBehaviour {
 
 	public float ShowTime;
     public TextMeshProUGUI TextMessage;
+    Coroutine hideTimer;
     
     void Start () {
 		// Subscribed in Start, before the object hides itself, so messages still arrive while it
@@ -24,8 +25,9 @@ public class  Message : MonoBehaviour {
 		Debug.Log("context:" + context);
 		TextMessage.text = context;
 		gameObject.SetActive(true);
-		// Each message starts its own timer, so an earlier timer can hide a later message early.
-		StartCoroutine(ShowMessage());
+		// A new message restarts the timer, so each one stays its full ShowTime.
+		if (hideTimer != null) StopCoroutine(hideTimer);
+		hideTimer = StartCoroutine(ShowMessage());
 	}
 
 

@@ -5,15 +5,15 @@ using Xunit;
 public class SDataRulesTests
 {
     [Fact]
-    public void KeysAreUsedOnlyWhenHeldAndKeyEnoughIsStrict()
+    public void KeysAreUsedOnlyWhenHeldAndKeyEnoughNeedsThePrice()
     {
         var data = new SData();
         Assert.False(data.UseKey(OpenDoor.KeyYellow));
         data.GetKey(OpenDoor.KeyYellow);
         data.GetKey(OpenDoor.KeyRed, 2);
         data.GetKey(OpenDoor.Auto, 5);
-        Assert.True(data.KeyEnough(OpenDoor.KeyYellow, 0));
-        Assert.False(data.KeyEnough(OpenDoor.KeyYellow, 1));
+        Assert.True(data.KeyEnough(OpenDoor.KeyYellow, 1));
+        Assert.False(data.KeyEnough(OpenDoor.KeyYellow, 2));
         Assert.True(data.UseKey(OpenDoor.KeyYellow));
         Assert.False(data.UseKey(OpenDoor.KeyYellow));
         Assert.Equal(2, data.GetKeyCount(OpenDoor.KeyRed));

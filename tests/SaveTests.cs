@@ -45,24 +45,23 @@ public class SaveTests
     });
 
     [Fact]
-    public void J14_SlotsAreSavedCoveredLoadedAndDeletedThroughTheLoadPanel() => InFolder(dir =>
+    public void J14_SlotsAreSavedFromTheHudCoveredLoadedAndDeletedThroughTheLoadPanel() => InFolder(dir =>
     {
         using (var play = new Play(dir))
         {
             play.Run("click BtnStart", "wait 1.2", "press Left");
-            var panel = UnityEngine.Object.FindObjectOfType<UIPaneSave>(); // a caller of SetLoadMode
-            panel.SetLoadMode(LoadSaveMode.SaveCover);
+            play.Run("click HUD/BtnSave");
             Assert.Equal(10, Count(Program.Look("Cells"), "BlankSave"));
             play.Run("click BlankSave");                                   // the last slot, 9
             Assert.Equal("0000000001", PlayerPrefs.GetString("BitSave"));
             play.Run("press Right", "press Right");                        // a second yellow key
-            panel.SetLoadMode(LoadSaveMode.SaveCover);
+            play.Run("click HUD/BtnSave");
             play.Run("click SaveCell(Clone)/Context/BtnSave");
             Assert.Equal(1, play.Global.GetSData(9).KeyYellow);            // not before the confirmation
             play.Run("click BtnOK");
             Assert.Equal(2, play.Global.GetSData(9).KeyYellow);
             play.Run("press Up");                                          // blue potion, hp 1500
-            panel.SetLoadMode(LoadSaveMode.SaveBlank);
+            play.Run("click HUD/BtnSave");
             play.Run("click BlankSave");                                   // slot 8, with the autosave
             Assert.Equal("0000000011", PlayerPrefs.GetString("BitSave"));
         }

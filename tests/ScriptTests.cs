@@ -157,7 +157,7 @@ public class ScriptTests
     }
 
     [Fact]
-    public void AskActionCostsMoneyExactlyYellowKeysStrictlyNoneFreeAndUnknownRefused()
+    public void AskActionCostsMoneyAndYellowKeysExactlyNoneFreeAndUnknownRefused()
     {
         using var play = OnFloor(1);
         var panel = play.Game.dialoguePanel;
@@ -176,10 +176,9 @@ public class ScriptTests
         Assert.True(Trade("money", 20));
         Assert.Equal(0, play.Data.money);
         play.Data.KeyYellow = 1;
-        Assert.False(Trade("yellowKey", 1));
-        play.Data.KeyYellow = 2;
         Assert.True(Trade("yellowKey", 1));
-        Assert.Equal(1, play.Data.KeyYellow);
+        Assert.Equal(0, play.Data.KeyYellow);
+        Assert.False(Trade("yellowKey", 1));
         Assert.True(Trade("None", 0));
         Assert.False(Trade("gem", 0));
     }

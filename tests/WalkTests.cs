@@ -192,12 +192,15 @@ public class WalkTests
     }
 
     [Fact]
-    public void J16_AMessageShowsInThePanelAndHidesAfterShowTime()
+    public void J16_EachMessageShowsInThePanelForItsFullShowTime()
     {
         using var play = new Play();
         play.NewGame();
         Go(play, "L");
         Assert.Contains("\"获得黄钥匙\"", Program.Look("Message"));
+        play.Run("wait 0.6");
+        Go(play, "U");                                                  // a second message within ShowTime
+        Assert.Contains("获得红药水", Program.Look("Message"));
         play.Run("wait 1.2");
         Assert.NotNull(Program.Find("Message"));
         play.Run("wait 0.4");

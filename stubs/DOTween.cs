@@ -240,14 +240,7 @@ namespace DG.Tweening
                 return f => target.color = Color.Lerp(from, endValue, f);
             });
 
-        public static Tweener DOColor(this Image target, Color endValue, float duration) =>
-            new Tweener(target, duration, () =>
-            {
-                Color from = target.color;
-                return f => target.color = Color.Lerp(from, endValue, f);
-            });
-
-        public static Tweener DOColor(this Text target, Color endValue, float duration) =>
+        public static Tweener DOColor(this Graphic target, Color endValue, float duration) =>
             new Tweener(target, duration, () =>
             {
                 Color from = target.color;

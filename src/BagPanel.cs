@@ -114,6 +114,7 @@ public class BagPanel : MonoBehaviour
             ToolButton.gameObject.SetActive(false);
             ToolCount.gameObject.SetActive(false);
             UseZero.SetActive(false);
+            CountBG.SetActive(false);
             return;
         }
         ImageTool.gameObject.SetActive(true);

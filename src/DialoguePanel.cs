@@ -86,7 +86,7 @@ using DG.Tweening;
             
             // A non-empty askAction turns the last step into a Confirm/Cancel choice. Otherwise
             // only OK is shown.
-            if (data.askAction != null && !data.askAction.IsEmpty())
+            if (data.askAction != null && !data.askAction.IsEmpty() && index == data.dialogues.Count - 1)
             {
                 BtnOk.gameObject.SetActive(false);
                 BtnCancel.gameObject.SetActive(true);
@@ -269,6 +269,10 @@ using DG.Tweening;
             ShowMessage();
             NoteContext();
             Closed();
+            if (_callBackFunction != null)
+            {
+                _callBackFunction();
+            }
         }
 
         public void OnClickActionAskNo()

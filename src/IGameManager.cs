@@ -1074,6 +1074,8 @@ public class IGameManager : MonoBehaviour {
         // All events in a step start at once. The next step starts only after each of them has
         // called EventComplete, so every path in doPerEvent must call its callback exactly once.
         EventCount = eventSequeue.ListEvent.Count;
+        if (EventCount == 0)
+            doEventSequeue();
         for (int i = 0 ;i < eventSequeue.ListEvent.Count ;i++)
         {
             SpecialEvent mSpecialEvent = eventSequeue.ListEvent[i];            
@@ -1081,7 +1083,7 @@ public class IGameManager : MonoBehaviour {
         }
     }
     /// <summary>
-    /// A step with no events never calls this method, so the sequence stalls with input locked.
+    /// A step with no events never calls this method; doEventSequeue goes on to the next step itself.
     /// </summary>
     void EventComplete()
     {
@@ -1198,10 +1200,13 @@ public class IGameManager : MonoBehaviour {
             }
             else if (special.targetElement == "null")
             {
-                // This branch assumes a unit exists at the index. An empty cell throws here.
-                unit.SetElementEmpty();
-                MatrixUnit[row,col] = null;                
-                unit.FadeOut(()=>{unit.DestoryUUnit(false);});
+                // An empty cell has nothing to remove.
+                if (unit != null)
+                {
+                    unit.SetElementEmpty();
+                    MatrixUnit[row,col] = null;                
+                    unit.FadeOut(()=>{unit.DestoryUUnit(false);});
+                }
             }
             else
             {
@@ -1240,6 +1245,7 @@ public class IGameManager : MonoBehaviour {
 
             }
             callBackFunction();
+            return;
         }
 
         if (special.MovetoIndex != -1)
@@ -1596,6 +1602,8 @@ public class IGameManager : MonoBehaviour {
 	{
 		TestMapIndex = TextMapLayer.text.ToInt();
 		TestMapIndex%=readSrcMap.ListMap.Count;
+		if (TestMapIndex < 0)
+			TestMapIndex += readSrcMap.ListMap.Count;
 		SpawnMap(readSrcMap.ListMap[TestMapIndex],StairType.UpStair,false);    
 	}
     public void goMap(int layer,bool load = false,CallBackFunction callBackFunction = null)

@@ -46,15 +46,16 @@ public class UUnit : MonoBehaviour
         iData.elementData = elementData;
         if (iData.elementData != null)
         {
+            float size = iData.ListNewPath.Count == 0 ? OldScale : 1;
             if (iData.elementData.flipx)
             {
-                Vector3 scale = Vector3.one;
+                Vector3 scale = new Vector3(size, size, 1);
                 scale.x *= -1;
                 spriteRenderer.transform.localScale = scale;
             }
             else
             {
-                spriteRenderer.transform.localScale = Vector3.one;
+                spriteRenderer.transform.localScale = new Vector3(size, size, 1);
             }
         }
     }
@@ -138,18 +139,19 @@ public class UUnit : MonoBehaviour
             spriteRenderer.sprite = Resources.Load<Sprite>(imagePath);
         }
 
-        // Flip data overrides the scale set above, including OldScale for old-resource sprites.
+        // Flip data mirrors the scale set above, OldScale for old-resource sprites.
         if (iData.elementData != null)
         {
+            float size = iData.ListNewPath.Count == 0 ? OldScale : 1;
             if (iData.elementData.flipx)
             {
-                Vector3 scale = Vector3.one;
+                Vector3 scale = new Vector3(size, size, 1);
                 scale.x *= -1;
                 spriteRenderer.transform.localScale = scale;
             }
             else
             {
-                spriteRenderer.transform.localScale = Vector3.one;
+                spriteRenderer.transform.localScale = new Vector3(size, size, 1);
             }
         }
     }

@@ -83,12 +83,20 @@ public class ScriptTests
         Assert.Equal((9, 1), play.Hero);
         Go(play, "DDRRRRR"); play.Run("wait 1.5");
         Assert.Contains("[key_blue]", Program.Look("Units/109"));
+
+        var wall = play.Global.GetDataWithElementName("wall", false);   // a wall row drawn from the old resources
+        (wall.ListNewPath, wall.ListOldPath) = (new List<string>(), new List<string> { "1" });
+        play.Game.doCallAction(new List<CallAction> { new CallAction { TargetIndex = 1, TargetElement = "wall" } });
+        var unit = Program.Find("Units/1").GetComponent<UUnit>();
+        Assert.Equal(unit.OldScale, unit.spriteRenderer.transform.localScale.x);
     }
 
     [Fact]
     public void J13_EventsRunTheirStepsLockedAndOnlyOnce()
     {
         using var play = OnFloor(3);
+        var removal = play.Global.GetSpecialEventData(1).ListEventSequeue[5].ListEvent[1];
+        (removal.MovetoIndex, removal.time) = (65, 0.1f);                 // the remove also names a quick move onto a wall
         Go(play, "UURRRRR"); play.Run("wait 2.2", "press Left");
         Assert.Equal((8, 11), play.Hero);
         Assert.Contains("[npc_fairy]", Program.Look("DialoguePanel"));
@@ -98,6 +106,7 @@ public class ScriptTests
         var map = play.Global.readSrcMap.ListMap[3].mapData;
         Assert.Equal("skeleton", map[76].element);
         Assert.True(map[74].IsEmpty() && map[87].IsEmpty());
+        Assert.Equal("wall", map[65].element);
         Assert.Null(Program.Find("Units/87"));
         Assert.Contains(1, d.ListEvent);
 
@@ -181,6 +190,14 @@ public class ScriptTests
         Assert.False(Trade("yellowKey", 1));
         Assert.True(Trade("None", 0));
         Assert.False(Trade("gem", 0));
+
+        bool called = false;    // a trade of two sentences asks on the last one and calls back when made
+        var two = new DialogData { dialogues = { new DialoguesData { sentence = "1" }, new DialoguesData { sentence = "2" } },
+            askAction = new AskAction { CostType = "None", ListAskReward = { new AskReward { RewardType = "hp", RewardValue = 1 } } } };
+        panel.SetDialogue(new List<DialogData> { two }, two, () => called = true);
+        Assert.Null(Program.Find("BtnConfirm"));
+        play.Run("click BtnOk", "click BtnConfirm");
+        Assert.True(called);
     }
 
     [Fact]

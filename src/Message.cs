@@ -18,6 +18,11 @@ public class  Message : MonoBehaviour {
 
     }
 
+    void OnDestroy()
+    {
+		NotificationDelegateCenter.DefaultCenter.removeEventListener(MsgEvent.MsgMessage, doEventShowMessage);
+    }
+
 	void doEventShowMessage(Notification notification)
 	{
 		Hashtable data = notification.data;

@@ -14,6 +14,11 @@ public class RMBManager : MonoBehaviour
         createStoreContent(CellParent);
     }
 
+    void OnDestroy()
+    {
+        JalvaTia.NotificationDelegateCenter.DefaultCenter.removeEventListener(MsgEvent.MsgRMB, doEvent_Reflash);
+    }
+
     private void createStoreContent(Transform parent)
     {
         // One cell per configured IAP product, built once in Start; products added later are not

@@ -45,6 +45,12 @@ public class PurchaseTests : Served
         Assert.Contains("TalkingData OnChargeSuccess paid-680", play.Log);
         Assert.Empty(IAPManager.DefaultCenter.ListIAPData);
         Assert.Equal("", PlayerPrefs.GetString("IAPOrder"));
+
+        var text = Program.Find("RMB/TextRMB").GetComponent<TMPro.TextMeshProUGUI>();
+        UnityEngine.Object.Destroy(Program.Find("DiamondShop/RMB"));   // as on a scene change
+        play.Run("wait 0.1");
+        play.Global.ChangeRMB(-80);
+        Assert.Equal("780", text.text);
     }
 
     [Fact]

@@ -205,6 +205,11 @@ public class WalkTests
         Assert.NotNull(Program.Find("Message"));
         play.Run("wait 0.4");
         Assert.Null(Program.Find("Message"));
+
+        Object.Destroy(Object.FindObjectOfType<Message>().gameObject);  // as on a scene change
+        Go(play, "DRR");                                                // the second yellow key
+        Assert.Equal(2, play.Data.KeyYellow);
+        Assert.Single(play.Log, l => l == "context:获得黄钥匙");
     }
 
     [Fact]

@@ -3,8 +3,8 @@ using GoogleMobileAds; //must include
 using GoogleMobileAds.Api;
 using UnityEngine;
 /// <summary>
-/// Wraps one AdMob InterstitialAd. The object is kept between loads and is rebuilt only after a
-/// loaded ad has been used up.
+/// Wraps one AdMob InterstitialAd. The object is kept while its ad is loaded and is rebuilt for
+/// the next load once that ad has been used up, or a load has failed.
 /// </summary>
 [Serializable]
 public class AdmobInterstitial : AdsBase
@@ -49,13 +49,14 @@ public class AdmobInterstitial : AdsBase
     {
 		// Only one load runs at a time. RetryQuest and OnAdLoaded clear the flag.
 		if (isLoadingAd) return;
+		// A loaded interstitial that has not been shown is kept.
+		if (interstitial != null && interstitial.IsLoaded()) return;
 
 		isLoadingAd = true;
 		isLoadedAd = false;
  
-		// A loaded interstitial is torn down so that the next request loads into a fresh object.
-		if (interstitial != null && interstitial.IsLoaded())
-			Destroy();
+		// A used-up or failed interstitial is torn down so that the next request loads into a fresh object.
+		Destroy();
 
         if(interstitial == null)
         {

@@ -1,4 +1,4 @@
-// Stand-in for Google Mobile Ads (GoogleMobileAds.Api): ads that load at once (an empty ad unit id fails, as an invalid request), and when shown open, grant a rewarded video's reward and close.
+// Stand-in for Google Mobile Ads (GoogleMobileAds.Api): ads that load at once (an empty ad unit id fails, as an invalid request; an interstitial is one-time-use, so one shown loads no more), and when shown open, grant a rewarded video's reward and close.
 using System;
 
 namespace GoogleMobileAds.Api
@@ -23,7 +23,7 @@ namespace GoogleMobileAds.Api
 
     public class InterstitialAd
     {
-        bool loaded;
+        bool loaded, shown;
         readonly string adUnitId;
 
         public event EventHandler<EventArgs> OnAdLoaded;
@@ -38,7 +38,7 @@ namespace GoogleMobileAds.Api
 
         public void LoadAd(AdRequest request)
         {
-            if (string.IsNullOrEmpty(adUnitId)) { OnAdFailedToLoad?.Invoke(this, new AdFailedToLoadEventArgs()); return; }
+            if (string.IsNullOrEmpty(adUnitId) || shown) { OnAdFailedToLoad?.Invoke(this, new AdFailedToLoadEventArgs()); return; }
             loaded = true;
             OnAdLoaded?.Invoke(this, EventArgs.Empty);
         }
@@ -49,6 +49,7 @@ namespace GoogleMobileAds.Api
         {
             if (!loaded) return;
             loaded = false;
+            shown = true;
             OnAdOpening?.Invoke(this, EventArgs.Empty);
             OnAdClosed?.Invoke(this, EventArgs.Empty);
         }

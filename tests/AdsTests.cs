@@ -28,6 +28,8 @@ public class AdsTests
         var ads = AdsMediation.Instance;
         var interstitial = Program.Find("AdmobInterstitial").GetComponent<AdmobInterstitial>();
         Assert.True(interstitial.IsAdReady());
+        ads.RequestInterstital();                                       // a ready ad is kept, not loaded again
+        Assert.Single(play.Log, l => l.StartsWith("AdmobInterstitial OnAdLoaded"));
         Assert.False(ads.IsInterstitialReady());
         play.Run("wait 30.1");
         Assert.True(ads.IsInterstitialReady());
@@ -107,6 +109,7 @@ public class AdsTests
         m.ShowInterstitial();
         Assert.True(ads[0].IsAdReady());
 
+        ads[0].ShowAd();                                                // used up, so the next request builds a new ad
         ads[0].AndroidInterstitialID = "";
         ads[0].Initialize();
         play.Run("wait 4.9");

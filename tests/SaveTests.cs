@@ -103,6 +103,12 @@ public class SaveTests
             Assert.Contains("0.500", Program.Look("BtnSound"));
             play.Run("click BtnStart", "wait 1.2", "press Left");
             Assert.Contains("{sound_bg1 muted} {sound_good muted}", Program.Look("Audio"));
+            var audio = JalvaTia.AudioManager.SharedInstance;
+            play.Run("wait 0.1");                                          // a later frame stops the channel played on
+            audio.StopSound("sound_good");
+            Assert.DoesNotContain("sound_good", Program.Look("Audio"));
+            audio.IsSoundPlayLimit = false;                                // sound_good has channels 0 and 1
+            Assert.Equal(new[] { 0, 1, 0 }, new[] { audio.PlaySound("sound_good"), audio.PlaySound("sound_good"), audio.PlaySound("sound_good") });
         }
     });
 

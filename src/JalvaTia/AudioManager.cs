@@ -179,8 +179,9 @@ namespace JalvaTia
             return data;
         }
         /// <summary>
-        /// A clip and its channel range. channelBegin is inclusive, channelEnd is exclusive, and
-        /// curChannel is the next channel a play call will use.
+        /// A clip and its channel range. channelBegin is inclusive, channelEnd is exclusive,
+        /// curChannel is the next channel a play call will use, and lastChannel the one it last
+        /// played on (-1 before its first play).
         /// </summary>
         class AudioClipRes
         {
@@ -188,6 +189,7 @@ namespace JalvaTia
             public int channelBegin;
             public int channelEnd;
             public int curChannel;
+            public int lastChannel = -1;
         }
         #endregion
         #region Play Sound or Music
@@ -213,6 +215,7 @@ namespace JalvaTia
             // capped.
             if (channel >= 0)
             {
+                res.lastChannel = channel;
                 ++res.curChannel;
                 if (res.curChannel >= res.channelEnd)
                     res.curChannel = res.channelBegin;
@@ -242,10 +245,12 @@ namespace JalvaTia
             channel = AudioPlayer.SharedInstance.PlayMusicAndPicthChange(res.audioClip, res.curChannel, pitchBeg, pitchEnd, time, volume,isLoop);
             if (channel >= 0)
             {
+                res.lastChannel = channel;
                 ++res.curChannel;
                 if (res.curChannel >= res.channelEnd)
                     res.curChannel = res.channelBegin;
             }
+            BGName = audioName;
 
             return channel;
         }
@@ -268,13 +273,15 @@ namespace JalvaTia
                 Debug.Log(audioName + "'s audio Clip is not loaded!");
                 return _channel;
             }
-            _channel = AudioPlayer.SharedInstance.PlayMusicAndVolumeChange(res.audioClip, res.curChannel, volumeBeg, volumeEnd, time, pitch, isLoop);
+            _channel = AudioPlayer.SharedInstance.PlayMusicAndVolumeChange(res.audioClip, channel, volumeBeg, volumeEnd, time, pitch, isLoop);
             if (_channel >= 0)
             {
+                res.lastChannel = _channel;
                 ++res.curChannel;
                 if (res.curChannel >= res.channelEnd)
                     res.curChannel = res.channelBegin;
             }
+            BGName = audioName;
 
             return _channel;
         }
@@ -301,10 +308,14 @@ namespace JalvaTia
                 return channel;
             }
             channel = AudioPlayer.SharedInstance.PlaySound(res.audioClip, res.curChannel, pitch, volume,isLoop);
-            // Unlike music, sounds do not wrap here. The range is reopened only by Update.
+            // With the limit on, sounds do not wrap here and the range is reopened only by Update;
+            // without it they wrap around their range like music.
             if (channel >= 0)
             {
+                res.lastChannel = channel;
                 ++res.curChannel;
+                if (!IsSoundPlayLimit && res.curChannel >= res.channelEnd)
+                    res.curChannel = res.channelBegin;
             }
             return channel;
         }
@@ -333,7 +344,10 @@ namespace JalvaTia
             channel = AudioPlayer.SharedInstance.PlaySoundAndPitchChange(res.audioClip, res.curChannel, pitchBeg, pitchEnd,time, volume, isLoop);
             if (channel >= 0)
             {
+                res.lastChannel = channel;
                 ++res.curChannel;
+                if (!IsSoundPlayLimit && res.curChannel >= res.channelEnd)
+                    res.curChannel = res.channelBegin;
             }
             return channel;
         }
@@ -354,14 +368,17 @@ namespace JalvaTia
             channel = AudioPlayer.SharedInstance.PlaySoundAndVolumeChange(res.audioClip, res.curChannel, volumeBeg, volumeEnd, time, pitch, isLoop);
             if (channel >= 0)
             {
+                res.lastChannel = channel;
                 ++res.curChannel;
+                if (!IsSoundPlayLimit && res.curChannel >= res.channelEnd)
+                    res.curChannel = res.channelBegin;
             }
             return channel;
         }
         #endregion
 
         /// <summary>
-        /// 获取通道，返回-1表示未找到该音频
+        /// 获取通道，返回-1表示未找到该音频或尚未播放
         /// </summary>
         /// <param name="audioName"></param>
         /// <returns></returns>
@@ -370,14 +387,9 @@ namespace JalvaTia
             AudioClipRes res = getAudioClipRes(audioName);
             if (res == null)
                 return -1;
-            // Returns the channel used most recently, one before curChannel, wrapping to
-            // channelEnd - 1. For example, with begin 2 and end 5, curChannel 3 gives 2 and
-            // curChannel 2 gives 4. After Update resets curChannel to channelBegin, this always
-            // gives channelEnd - 1.
-            int curChannel = res.curChannel - 1;
-            if (curChannel < res.channelBegin)
-                curChannel = res.channelEnd - 1;
-            return curChannel;
+            // The channel the clip played on most recently; Update's reset of curChannel does not
+            // change it.
+            return res.lastChannel;
         }
         #region 播放控制
 
@@ -419,8 +431,8 @@ namespace JalvaTia
         /// </summary>
         public void StopMusic(string audioName)
         {
-            // -1 means the clip is unknown. The stop goes only to the clip's most recently used
-            // channel, not to every channel in its range.
+            // -1 means the clip is unknown or has not played. The stop goes only to the clip's most
+            // recently used channel, not to every channel in its range.
             int channel = getChannel(audioName);
             if (channel == -1)
                 return;

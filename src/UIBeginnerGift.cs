@@ -90,8 +90,8 @@ public class UIBeginnerGift : MonoBehaviour
         {
             if (enable)
             {
-                // Endless 1.0 → 1.1 → 1.0 pulse lasting 1.5 s per loop. OnDisable kills the tweens
-                // on the transform.
+                // Endless 1.0 → 1.1 → 1.0 pulse lasting 1.5 s per loop. It targets the transform, so
+                // OnDisable's kill stops it and OnEnable starts it again.
                 Sequence s = DOTween.Sequence();
 
                 Tweener t1 = GiftBuyBtn.gameObject.transform.DOScale(1.1f, 0.8f).SetEase(Ease.Linear);
@@ -101,6 +101,7 @@ public class UIBeginnerGift : MonoBehaviour
                 s.Append(t2);
 
                 s.SetLoops(-1);
+                s.SetTarget(GiftBuyBtn.gameObject.transform);
             }
             else
             {

@@ -114,6 +114,7 @@ public class UIPromotion : MonoBehaviour
 
             s.Append(t0);
             s.Append(t1);
+            s.SetTarget(UIRoot.transform);
 
             int money = GlobalManager.DefaultCenter.GetMoney();
             if ((bool)CoinsTotal) {

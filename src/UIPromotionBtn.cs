@@ -50,6 +50,7 @@ public class UIPromotionBtn : MonoBehaviour
             s.Append(t1);
             s.Append(t2);
             s.SetLoops(-1);
+            s.SetTarget(transform);
         }
         else
         {

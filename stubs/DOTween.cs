@@ -1,4 +1,4 @@
-// Stand-in for DOTween (DG.Tweening): sequences, transform/colour tweens, loops and DOKill, advanced on the frame loop by a hidden runner.
+// Stand-in for DOTween (DG.Tweening): sequences, transform/colour tweens, loops, SetTarget and DOKill, advanced on the frame loop by a hidden runner.
 using System;
 using System.Collections.Generic;
 using UnityEngine;
@@ -96,6 +96,8 @@ namespace DG.Tweening
 
         readonly List<Item> items = new List<Item>();
         float duration;
+        // Like DOTween's, a sequence has no target unless SetTarget gives it one; DOKill finds it by that alone.
+        internal object target;
 
         internal Sequence() { DOTween.Add(this); }
 
@@ -150,7 +152,7 @@ namespace DG.Tweening
         }
 
         internal override bool TargetGone() => items.Exists(i => i.tween != null && i.tween.TargetGone());
-        internal override bool HasTarget(UnityEngine.Object t) => items.Exists(i => i.tween != null && i.tween.HasTarget(t));
+        internal override bool HasTarget(UnityEngine.Object t) => target != null && ReferenceEquals(target, t);
     }
 
     public static class DOTween
@@ -213,6 +215,12 @@ namespace DG.Tweening
         {
             t.loops = loops;
             return t;
+        }
+
+        public static Sequence SetTarget(this Sequence s, object target)
+        {
+            s.target = target;
+            return s;
         }
     }
 

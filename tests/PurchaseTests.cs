@@ -59,6 +59,7 @@ public class PurchaseTests : Served
         using var play = new Play();
         play.NewGame();
         Until(play, () => Program.Find("PromotionButton") != null);
+        var button = Program.Find("PromotionButton").transform;
         Assert.Equal(96, Program.Find("PromotionButton/Btn").GetComponent<Image>().sprite.rect.width);
         play.Run("click PromotionButton/Btn");
         string panel = Program.Look("PromotionPanel");
@@ -73,6 +74,8 @@ public class PurchaseTests : Served
         Until(play, () => Program.Find("PromotionButton") == null);
         Assert.Equal(Plus(before, 1000, 10, 10, 5, 3, 1), Stats(play));
         Assert.Null(Program.Find("PromotionPanel"));
+        play.Run("wait 0.5");
+        Assert.Equal(1f, button.localScale.x);                          // its pulse stopped at scale 1
 
         using var restart = new Play(play.Dir);
         Until(restart, () => server.Requests.Count(r => r.Contains("/activity")) == 2);
@@ -92,7 +95,14 @@ public class PurchaseTests : Served
         string gift = Program.Look("BeginnerGift");
         foreach (var s in new[] { "Coin (0,0) \"+500\"", "Money (0,0) \"+60\"", "YellowKey (0,0) \"X5\"", "RedKey (0,0) \"X1\"" })
             Assert.Contains(s, gift);
-        Assert.True(Program.Find("BeginnerGift/BtnBuy").transform.localScale.x > 1.01f);
+        var buy = Program.Find("BeginnerGift/BtnBuy").transform;
+        Assert.True(buy.localScale.x > 1.01f);
+        play.Run("click BeginnerGift/BtnClose");
+        float closed = buy.localScale.x;
+        play.Run("wait 0.3");
+        Assert.Equal(closed, buy.localScale.x);                         // the pulse stops while closed
+        play.Run("click BtnGift", "wait 0.3");
+        Assert.NotEqual(closed, buy.localScale.x);                      // and pulses again when reopened
         play.Run("click BeginnerGift/BtnBuy");
         Assert.Contains(play.Log, l => l.StartsWith("ChannelPlugin Pay tower.beginner: unpaid"));
 

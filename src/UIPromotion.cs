@@ -186,7 +186,7 @@ public class UIPromotion : MonoBehaviour
         for (int row = 0; row < everyRow; row++)
         {
             // For example, count 5 gives row 0 three columns and row 1 two.
-            int col = everyEle + (count & 1) * (1 - (row & 1));
+            int col = everyEle + (count % everyRow) * (1 - (row & 1));
 
             // Row 0 sits ProductTotalRow-1 spacings below ProductBegin.y. With the defaults that
             // is 27-228 = -201, and row 1 is at 27.

@@ -176,11 +176,15 @@ public class PurchaseTests : Served
     }
 
     [Fact]
-    public void PromotionPackagesGiveTheFirstRewardTypeTheirNameIsPartOf_AndSkipNegativeCounts()
+    public void PromotionPackagesGiveTheFirstRewardTypeTheirNameIsPartOf_AndSkipNegativeCounts_AndALonePackageIsCentred()
     {
+        server.Packages = new List<GameServer.Package> { new GameServer.Package { item = "Coin", name = "Coin", count = 1000 } };
         using var play = new Play();
         play.NewGame();
         Until(play, () => Program.Find("PromotionButton") != null);
+        play.Run("click PromotionButton/Btn");
+        Assert.Equal(new Vector2(0, -201), Program.Find("Product0").GetComponent<RectTransform>().anchoredPosition);
+        Assert.Null(Program.Find("Product1"));
         var before = Stats(play);
         IAPManager.DefaultCenter.PayPromotionSuccess(new PromotionData { package = new List<PromotionPackage> {
             new PromotionPackage("", "Red", 1), new PromotionPackage("", "Key", 2), new PromotionPackage("", "Def", 3),

@@ -30,6 +30,7 @@ public class NetSprite : MonoBehaviour {
 			var texture = www.texture;
 			m_Asset=texture;
 		}
+		www.Dispose();
 	}
 	public UnityEngine.Object GetAsset()
 	{

@@ -67,9 +67,13 @@ public class PromotionManager : MonoBehaviour
         WWW getData = new WWW(url);
         yield return getData;
         if (getData.error != null)
+        {
+            getData.Dispose();
             yield break;
+        }
 
         string content = Regex.Replace(getData.text, @"[\r\n\t]", string.Empty);
+        getData.Dispose();
         content = content.Replace("\\", string.Empty);
         string search1 = "\"{";
         content = content.Replace(search1, "{");
@@ -189,10 +193,14 @@ public class PromotionManager : MonoBehaviour
         yield return www;
 
         if (www.error != null)
+        {
+            www.Dispose();
             yield break;
+        }
 
         if (!www.isDone)
         {
+            www.Dispose();
             www = null;
             yield break;
         }

@@ -115,16 +115,21 @@ public class SignatureVerify : MonoBehaviour
         WWW getData = new WWW(url);
         yield return getData;
         if (getData.error != null)
+        {
+            getData.Dispose();
             yield break;
+        }
 
         string content = Regex.Replace(getData.text, @"[\r\n\t]", string.Empty);
+        getData.Dispose();
 
         ServerVerifyContent result = JsonUtility.FromJson<ServerVerifyContent>(content);
         if (result != null)
         {
             string ver = GetVersionName();
-            float local;
-            if (float.TryParse(ver, NumberStyles.Float, CultureInfo.InvariantCulture, out local) && local < result.data.version)
+            // Compared part by part, as version names are, so 1.10 is above 1.9.
+            System.Version local, server;
+            if (System.Version.TryParse(ver, out local) && System.Version.TryParse(result.data.version.ToString("0.0###", CultureInfo.InvariantCulture), out server) && local < server)
             {
                 ApkUpdateUrl = result.data.url;
                 UpdateNewVersion.SetActive(true);

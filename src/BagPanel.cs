@@ -29,6 +29,11 @@ public class BagPanel : MonoBehaviour
         gameObject.SetActive(false);
     }
 
+    void OnDestroy()
+    {
+        NotificationDelegateCenter.DefaultCenter.removeEventListener(MsgEvent.MsgShowTool, doEventShowTools);
+    }
+
     public void ClosePanel()
     {
         gameObject.SetActive(false);

@@ -16,6 +16,11 @@ public class ShopPanel : MonoBehaviour
         JalvaTia.NotificationDelegateCenter.DefaultCenter.addEventListener(MsgEvent.MsgRefalshShop, doEventReflashShop);
     }
 
+    void OnDestroy()
+    {
+        JalvaTia.NotificationDelegateCenter.DefaultCenter.removeEventListener(MsgEvent.MsgRefalshShop, doEventReflashShop);
+    }
+
     private void doEventReflashShop(JalvaTia.Notification notification)
     {
         ShowPrice();

@@ -21,6 +21,12 @@ public class StartPannel : MonoBehaviour
         AudioManager.SharedInstance.PlayMusic("sound_main", true, 0.4f);
     }
 
+    void OnDestroy()
+    {
+        JalvaTia.NotificationDelegateCenter.DefaultCenter.removeEventListener(MsgEvent.MsgStartGame, doEventCloseSelf);
+        JalvaTia.NotificationDelegateCenter.DefaultCenter.removeEventListener(MsgEvent.MsgSound, doEventChangeSound);
+    }
+
     public void OnEnable()
     {
         PanelStart.SetActive(true);

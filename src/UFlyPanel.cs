@@ -47,6 +47,11 @@ public class UFlyPanel : MonoBehaviour
         JalvaTia.NotificationDelegateCenter.DefaultCenter.addEventListener(MsgEvent.MsgClosedFlyPanel, doEventClosed);
     }
 
+    void OnDestroy()
+    {
+        JalvaTia.NotificationDelegateCenter.DefaultCenter.removeEventListener(MsgEvent.MsgClosedFlyPanel, doEventClosed);
+    }
+
     public void OnEnable()
     {
         // Skips the refresh if the game manager is not yet up, such as an enable before startup

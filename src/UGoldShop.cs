@@ -12,6 +12,11 @@ public class UGoldShop : MonoBehaviour
         JalvaTia.NotificationDelegateCenter.DefaultCenter.addEventListener(MsgEvent.MsgRMB, doEvent_Reflash);
     }
 
+    void OnDestroy()
+    {
+        JalvaTia.NotificationDelegateCenter.DefaultCenter.removeEventListener(MsgEvent.MsgRMB, doEvent_Reflash);
+    }
+
     void OnEnable()
     {
         doEvent_Reflash(null);

@@ -37,6 +37,11 @@ public class UIPaneSave : MonoBehaviour
         ContinueCell.SetContinueData(con);
     }
 
+    void OnDestroy()
+    {
+        JalvaTia.NotificationDelegateCenter.DefaultCenter.removeEventListener(MsgEvent.MsgReflashSaveLoad, doEventReflash);
+    }
+
     /// <summary>
     /// Shows the panel and reloads every slot from storage so deletes or saves appear without
     /// rebuilding the cells.

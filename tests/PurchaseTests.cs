@@ -45,6 +45,12 @@ public class PurchaseTests : Served
         Assert.Contains("TalkingData OnChargeSuccess paid-680", play.Log);
         Assert.Empty(IAPManager.DefaultCenter.ListIAPData);
         Assert.Equal("", PlayerPrefs.GetString("IAPOrder"));
+
+        var text = Program.Find("RMB/TextRMB").GetComponent<TMPro.TextMeshProUGUI>();
+        UnityEngine.Object.Destroy(Program.Find("DiamondShop/RMB"));   // as on a scene change
+        play.Run("wait 0.1");
+        play.Global.ChangeRMB(-80);
+        Assert.Equal("780", text.text);
     }
 
     [Fact]
@@ -53,6 +59,7 @@ public class PurchaseTests : Served
         using var play = new Play();
         play.NewGame();
         Until(play, () => Program.Find("PromotionButton") != null);
+        var button = Program.Find("PromotionButton").transform;
         Assert.Equal(96, Program.Find("PromotionButton/Btn").GetComponent<Image>().sprite.rect.width);
         play.Run("click PromotionButton/Btn");
         string panel = Program.Look("PromotionPanel");
@@ -67,6 +74,8 @@ public class PurchaseTests : Served
         Until(play, () => Program.Find("PromotionButton") == null);
         Assert.Equal(Plus(before, 1000, 10, 10, 5, 3, 1), Stats(play));
         Assert.Null(Program.Find("PromotionPanel"));
+        play.Run("wait 0.5");
+        Assert.Equal(1f, button.localScale.x);                          // its pulse stopped at scale 1
 
         using var restart = new Play(play.Dir);
         Until(restart, () => server.Requests.Count(r => r.Contains("/activity")) == 2);
@@ -86,7 +95,14 @@ public class PurchaseTests : Served
         string gift = Program.Look("BeginnerGift");
         foreach (var s in new[] { "Coin (0,0) \"+500\"", "Money (0,0) \"+60\"", "YellowKey (0,0) \"X5\"", "RedKey (0,0) \"X1\"" })
             Assert.Contains(s, gift);
-        Assert.True(Program.Find("BeginnerGift/BtnBuy").transform.localScale.x > 1.01f);
+        var buy = Program.Find("BeginnerGift/BtnBuy").transform;
+        Assert.True(buy.localScale.x > 1.01f);
+        play.Run("click BeginnerGift/BtnClose");
+        float closed = buy.localScale.x;
+        play.Run("wait 0.3");
+        Assert.Equal(closed, buy.localScale.x);                         // the pulse stops while closed
+        play.Run("click BtnGift", "wait 0.3");
+        Assert.NotEqual(closed, buy.localScale.x);                      // and pulses again when reopened
         play.Run("click BeginnerGift/BtnBuy");
         Assert.Contains(play.Log, l => l.StartsWith("ChannelPlugin Pay tower.beginner: unpaid"));
 
@@ -160,11 +176,15 @@ public class PurchaseTests : Served
     }
 
     [Fact]
-    public void PromotionPackagesGiveTheFirstRewardTypeTheirNameIsPartOf_AndSkipNegativeCounts()
+    public void PromotionPackagesGiveTheFirstRewardTypeTheirNameIsPartOf_AndSkipNegativeCounts_AndALonePackageIsCentred()
     {
+        server.Packages = new List<GameServer.Package> { new GameServer.Package { item = "Coin", name = "Coin", count = 1000 } };
         using var play = new Play();
         play.NewGame();
         Until(play, () => Program.Find("PromotionButton") != null);
+        play.Run("click PromotionButton/Btn");
+        Assert.Equal(new Vector2(0, -201), Program.Find("Product0").GetComponent<RectTransform>().anchoredPosition);
+        Assert.Null(Program.Find("Product1"));
         var before = Stats(play);
         IAPManager.DefaultCenter.PayPromotionSuccess(new PromotionData { package = new List<PromotionPackage> {
             new PromotionPackage("", "Red", 1), new PromotionPackage("", "Key", 2), new PromotionPackage("", "Def", 3),

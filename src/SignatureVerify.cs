@@ -127,9 +127,8 @@ public class SignatureVerify : MonoBehaviour
         if (result != null)
         {
             string ver = GetVersionName();
-            // Compared part by part, as version names are, so 1.10 is above 1.9.
-            System.Version local, server;
-            if (System.Version.TryParse(ver, out local) && System.Version.TryParse(result.data.version.ToString("0.0###", CultureInfo.InvariantCulture), out server) && local < server)
+            float local;
+            if (float.TryParse(ver, NumberStyles.Float, CultureInfo.InvariantCulture, out local) && local < result.data.version)
             {
                 ApkUpdateUrl = result.data.url;
                 UpdateNewVersion.SetActive(true);

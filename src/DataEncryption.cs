@@ -8,7 +8,7 @@ using System.IO;
 public class DataEncryption
 {
     public static string SecretKey = "YOUR_SECRET_KEY_PLACEHOLDER";
-    public static int SecretKeyDigtal = 64;
+    public static int SecretKeyDigtal = 256;
     private static byte[] _key1 = new byte[] { 0x00, 0x00, 0x00, 0x00, 0x00, 0x00, 0x00, 0x00, 0x00, 0x00, 0x00, 0x00, 0x00, 0x00, 0x00, 0x00 };
     public static void Init(string secretKey)
     {
@@ -197,14 +197,14 @@ public class DataEncryption
         _Encrypt.Close();
         _Memory.Close();
 
-        return Encoding.UTF8.GetString(cipherBytes);
+        return Convert.ToBase64String(cipherBytes);
     }
     // AES解密  
     //输入：字符串  
     //输出：字符串  
     public static string AESDecrypt(string cipher)
     {
-        byte[] input = Encoding.UTF8.GetBytes(cipher);
+        byte[] input = Convert.FromBase64String(cipher);
         SymmetricAlgorithm aes = Rijndael.Create();
         aes.KeySize = SecretKeyDigtal;
 
@@ -219,13 +219,13 @@ public class DataEncryption
         CryptoStream _Decrypt = new CryptoStream(_Memory, aes.CreateDecryptor(), CryptoStreamMode.Read);
         _Decrypt.Read(fromEncrypt, 0, fromEncrypt.Length);
 
-        int realBlockFill = Convert.ToInt32(fromEncrypt.Length - 1);
+        int realBlockFill = Convert.ToInt32(fromEncrypt[fromEncrypt.Length - 1]);
         byte[] realEncrypt = new byte[fromEncrypt.Length - 1 - realBlockFill];
         Buffer.BlockCopy(fromEncrypt, 0, realEncrypt, 0, realEncrypt.Length);
 
         _Decrypt.Close();
         _Memory.Close();
-        return realEncrypt.ToString();
+        return Encoding.UTF8.GetString(realEncrypt);
     }
 	#endregion
 }

@@ -133,6 +133,8 @@ public class SaveTests
         Assert.Equal(1000, g.GetSData(-1).HeroHp);
         File.WriteAllText(auto, JsonUtility.ToJson(new SData { HeroHp = 7 }));   // a plain save still reads
         Assert.Equal(7, g.GetSData(-1).HeroHp);
+        string json = File.ReadAllText(auto);
+        Assert.Equal(json, DataEncryption.AESDecrypt(DataEncryption.AESEncrypt(json)));   // DataEncryption's string AES
 
         Assert.False(g.HasSaveData());
         Directory.CreateDirectory(g.SaveDirectory + "/5");

@@ -107,6 +107,7 @@ public class GlobalManager : MonoBehaviour
 
     public void StartNewGame()
     {
+        ListWaitSaveData.Clear();
         // Clears the auto folder and starts fresh data there, so the map loader reads from the
         // auto folder for a new game.
         NewSaveData();
@@ -125,6 +126,7 @@ public class GlobalManager : MonoBehaviour
 
     public void LoadGame(int index, CallBackFunction callBackFunction = null)
     {
+        ListWaitSaveData.Clear();
         // A negative index means the auto save slot rather than a numbered one.
         if (index < 0)
         {
@@ -416,7 +418,7 @@ public class GlobalManager : MonoBehaviour
 
     /// <summary>
     /// Map changes are queued rather than written, and only the latest data per map index is kept
-    /// until the next AutoSave.
+    /// until the next AutoSave; a new game or a load drops them.
     /// </summary>
     public void SaveMapData(int index, SMapData sMapData)
     {

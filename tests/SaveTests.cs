@@ -31,6 +31,9 @@ public class SaveTests
             Assert.Equal((1, 1200, 1), (play.Game.GetMapLayer(), play.Data.HeroHp, play.Data.KeyYellow));
             Assert.DoesNotContain("\n  114 ", Program.Look("Units"));
             Assert.Null(Program.Find("StartPanel"));
+            play.Run("press Right", "press Right", "click HUD/BtnSave", "click ContinueCell/Context/BtnLoad", "wait 31");
+            play.Run("click HUD/BtnSave", "click ContinueCell/Context/BtnLoad", "wait 1.2");
+            Assert.Contains("\n  105 ", Program.Look("Units"));  // the blue potion is back: no map queued before the load was saved
         }
         using (var play = new Play(dir))
         {

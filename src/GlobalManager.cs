@@ -52,7 +52,7 @@ public class GlobalManager : MonoBehaviour
 
     /// <summary>
     /// The key is the device identifier, cached on first use, so save files encrypted on one device
-    /// do not decrypt on another and fall back to plain JSON parsing.
+    /// do not decrypt on another; they read as no save.
     /// </summary>
     public static string GetDataEncryptKey()
     {
@@ -264,8 +264,8 @@ public class GlobalManager : MonoBehaviour
         return false;
     }
     /// <summary>
-    /// Returns null for an empty flag or a missing file; index must be below MaxSaveCount unless it
-    /// is negative.
+    /// Returns null for an empty flag or a missing or unreadable file; index must be below
+    /// MaxSaveCount unless it is negative.
     /// </summary>
     public SData GetSData(int index)
     {
@@ -292,7 +292,7 @@ public class GlobalManager : MonoBehaviour
             }
             catch (Exception e)
             {
-                sData = JsonUtility.FromJson<SData>(jsonStr);
+                return null;
             }
             return sData;
         }
@@ -319,7 +319,7 @@ public class GlobalManager : MonoBehaviour
         }
         catch (Exception e)
         {
-            sDatas = JsonUtility.FromJson<SData>(jsonStrs);
+            return null;
         }
         return sDatas;
     }
@@ -375,7 +375,7 @@ public class GlobalManager : MonoBehaviour
         }
         catch (Exception e)
         {
-            CurrentSaveData = JsonUtility.FromJson<SData>(jsonStr);
+            return;
         }
 
         // After loading, the data points at the slot folder, while its files are copied to the
@@ -408,7 +408,7 @@ public class GlobalManager : MonoBehaviour
         }
         catch (Exception e)
         {
-            CurrentSaveData = JsonUtility.FromJson<SData>(jsonStr);
+            return;
         }
 
         CurrentSaveData.saveDirectory = AutoSavePath;

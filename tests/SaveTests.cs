@@ -138,6 +138,10 @@ public class SaveTests
         Assert.Equal(7, g.GetSData(-1).HeroHp);
         string json = File.ReadAllText(auto);
         Assert.Equal(json, DataEncryption.AESDecrypt(DataEncryption.AESEncrypt(json)));   // DataEncryption's string AES
+        File.WriteAllText(auto, CypherHelper.Encrypt(json, "another device"));   // a save from another device reads as none
+        Assert.Null(g.GetSData(-1));
+        g.LoadGame(-1);
+        Assert.Equal(1000, play.Data.HeroHp);
 
         Assert.False(g.HasSaveData());
         Directory.CreateDirectory(g.SaveDirectory + "/5");

@@ -42,7 +42,7 @@ public class IReadSrcMap : MonoBehaviour {
 		string text;
 		if (!FileRead) {
 			TextAsset st = Resources.Load (FilePath) as TextAsset;		
-			text = st.text;
+			text = st != null ? st.text : string.Empty;
 		} else {
 			text=File.ReadAllText(FilePath);
 			haveFile=true;
@@ -59,7 +59,7 @@ public class IReadSrcMap : MonoBehaviour {
 			data= JsonUtility.FromJson<SMapData>(text);
 			Debug.Log ("LoadMap :"+FilePath +" Error!!!!!!!!!!!");
 		}
-		// Maps that fail to parse are skipped, so ListMap indexes need not equal floor numbers.
+		// Maps that are missing or fail to parse are skipped, so ListMap indexes need not equal floor numbers.
 		if (null != data) {
 			this.ListMap.Add (data);			
 		} else {

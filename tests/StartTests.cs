@@ -28,6 +28,7 @@ public class StartTests
         Assert.True(bat.hp > 0);
         Assert.IsType<IGoods>(play.Global.GetDataWithElementName("key_yellow"));
         Assert.NotNull(play.Global.readSrcUnit.GetSprite("resource_1"));
+        Assert.Equal(new[] { 1, 2, 3 }, play.Global.readSrcUnit.GetData("hero_left").ids);
         Assert.NotNull(play.Global.readSpecialEvent.GetSpecialEventData(1));
 
         var maps = play.Global.readSrcMap;

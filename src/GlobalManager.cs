@@ -136,6 +136,10 @@ public class GlobalManager : MonoBehaviour
         {
             LoadSaveData(index);
         }
+        if (CurrentSaveData == null)
+        {
+            return;
+        }
         //切换地图文件的储存位置
         string path = CurrentSaveData.saveDirectory;
         readSrcMap.LoadData(path);

@@ -128,9 +128,13 @@ public class SaveTests
     {
         using var play = new Play();
         var g = play.Global;
-        Assert.Null(g.GetSData(-1));
-        play.NewGame();
         string auto = g.AutoSavePath + "/data.json";
+        Assert.Null(g.GetSData(-1));
+        File.WriteAllText(auto, CypherHelper.Encrypt(JsonUtility.ToJson(new SData()), "another device"));   // a save from another device reads as none
+        Assert.Null(g.GetSData(-1));
+        g.LoadGame(-1);
+        Assert.Null(play.Data);
+        play.NewGame();
         Assert.DoesNotContain("HeroHp", File.ReadAllText(auto));
         Assert.Contains("\"HeroHp\":1000", CypherHelper.Decrypt(File.ReadAllText(auto), SystemInfo.deviceUniqueIdentifier));
         Assert.Equal(1000, g.GetSData(-1).HeroHp);
@@ -138,10 +142,6 @@ public class SaveTests
         Assert.Equal(7, g.GetSData(-1).HeroHp);
         string json = File.ReadAllText(auto);
         Assert.Equal(json, DataEncryption.AESDecrypt(DataEncryption.AESEncrypt(json)));   // DataEncryption's string AES
-        File.WriteAllText(auto, CypherHelper.Encrypt(json, "another device"));   // a save from another device reads as none
-        Assert.Null(g.GetSData(-1));
-        g.LoadGame(-1);
-        Assert.Equal(1000, play.Data.HeroHp);
 
         Assert.False(g.HasSaveData());
         Directory.CreateDirectory(g.SaveDirectory + "/5");

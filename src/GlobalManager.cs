@@ -52,7 +52,7 @@ public class GlobalManager : MonoBehaviour
 
     /// <summary>
     /// The key is the device identifier, cached on first use, so save files encrypted on one device
-    /// do not decrypt on another and fall back to plain JSON parsing.
+    /// do not decrypt on another; they read as no save.
     /// </summary>
     public static string GetDataEncryptKey()
     {
@@ -107,6 +107,7 @@ public class GlobalManager : MonoBehaviour
 
     public void StartNewGame()
     {
+        ListWaitSaveData.Clear();
         // Clears the auto folder and starts fresh data there, so the map loader reads from the
         // auto folder for a new game.
         NewSaveData();
@@ -125,6 +126,7 @@ public class GlobalManager : MonoBehaviour
 
     public void LoadGame(int index, CallBackFunction callBackFunction = null)
     {
+        ListWaitSaveData.Clear();
         // A negative index means the auto save slot rather than a numbered one.
         if (index < 0)
         {
@@ -133,6 +135,10 @@ public class GlobalManager : MonoBehaviour
         else
         {
             LoadSaveData(index);
+        }
+        if (CurrentSaveData == null)
+        {
+            return;
         }
         //切换地图文件的储存位置
         string path = CurrentSaveData.saveDirectory;
@@ -262,8 +268,8 @@ public class GlobalManager : MonoBehaviour
         return false;
     }
     /// <summary>
-    /// Returns null for an empty flag or a missing file; index must be below MaxSaveCount unless it
-    /// is negative.
+    /// Returns null for an empty flag or a missing or unreadable file; index must be below
+    /// MaxSaveCount unless it is negative.
     /// </summary>
     public SData GetSData(int index)
     {
@@ -290,7 +296,7 @@ public class GlobalManager : MonoBehaviour
             }
             catch (Exception e)
             {
-                sData = JsonUtility.FromJson<SData>(jsonStr);
+                return null;
             }
             return sData;
         }
@@ -317,7 +323,7 @@ public class GlobalManager : MonoBehaviour
         }
         catch (Exception e)
         {
-            sDatas = JsonUtility.FromJson<SData>(jsonStrs);
+            return null;
         }
         return sDatas;
     }
@@ -373,7 +379,7 @@ public class GlobalManager : MonoBehaviour
         }
         catch (Exception e)
         {
-            CurrentSaveData = JsonUtility.FromJson<SData>(jsonStr);
+            return;
         }
 
         // After loading, the data points at the slot folder, while its files are copied to the
@@ -406,7 +412,7 @@ public class GlobalManager : MonoBehaviour
         }
         catch (Exception e)
         {
-            CurrentSaveData = JsonUtility.FromJson<SData>(jsonStr);
+            return;
         }
 
         CurrentSaveData.saveDirectory = AutoSavePath;
@@ -416,7 +422,7 @@ public class GlobalManager : MonoBehaviour
 
     /// <summary>
     /// Map changes are queued rather than written, and only the latest data per map index is kept
-    /// until the next AutoSave.
+    /// until the next AutoSave; a new game or a load drops them.
     /// </summary>
     public void SaveMapData(int index, SMapData sMapData)
     {

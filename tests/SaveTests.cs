@@ -31,6 +31,9 @@ public class SaveTests
             Assert.Equal((1, 1200, 1), (play.Game.GetMapLayer(), play.Data.HeroHp, play.Data.KeyYellow));
             Assert.DoesNotContain("\n  114 ", Program.Look("Units"));
             Assert.Null(Program.Find("StartPanel"));
+            play.Run("press Right", "press Right", "click HUD/BtnSave", "click ContinueCell/Context/BtnLoad", "wait 31");
+            play.Run("click HUD/BtnSave", "click ContinueCell/Context/BtnLoad", "wait 1.2");
+            Assert.Contains("\n  105 ", Program.Look("Units"));  // the blue potion is back: no map queued before the load was saved
         }
         using (var play = new Play(dir))
         {
@@ -131,14 +134,20 @@ public class SaveTests
     {
         using var play = new Play();
         var g = play.Global;
-        Assert.Null(g.GetSData(-1));
-        play.NewGame();
         string auto = g.AutoSavePath + "/data.json";
+        Assert.Null(g.GetSData(-1));
+        File.WriteAllText(auto, CypherHelper.Encrypt(JsonUtility.ToJson(new SData()), "another device"));   // a save from another device reads as none
+        Assert.Null(g.GetSData(-1));
+        g.LoadGame(-1);
+        Assert.Null(play.Data);
+        play.NewGame();
         Assert.DoesNotContain("HeroHp", File.ReadAllText(auto));
         Assert.Contains("\"HeroHp\":1000", CypherHelper.Decrypt(File.ReadAllText(auto), SystemInfo.deviceUniqueIdentifier));
         Assert.Equal(1000, g.GetSData(-1).HeroHp);
         File.WriteAllText(auto, JsonUtility.ToJson(new SData { HeroHp = 7 }));   // a plain save still reads
         Assert.Equal(7, g.GetSData(-1).HeroHp);
+        string json = File.ReadAllText(auto);
+        Assert.Equal(json, DataEncryption.AESDecrypt(DataEncryption.AESEncrypt(json)));   // DataEncryption's string AES
 
         Assert.False(g.HasSaveData());
         Directory.CreateDirectory(g.SaveDirectory + "/5");

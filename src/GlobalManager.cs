@@ -296,7 +296,15 @@ public class GlobalManager : MonoBehaviour
             }
             catch (Exception e)
             {
-                return null;
+                // Not this device's cipher: a plain JSON file still reads, anything else is no save.
+                try
+                {
+                    sData = JsonUtility.FromJson<SData>(jsonStr);
+                }
+                catch (Exception)
+                {
+                    return null;
+                }
             }
             return sData;
         }
@@ -323,7 +331,14 @@ public class GlobalManager : MonoBehaviour
         }
         catch (Exception e)
         {
-            return null;
+            try
+            {
+                sDatas = JsonUtility.FromJson<SData>(jsonStrs);
+            }
+            catch (Exception)
+            {
+                return null;
+            }
         }
         return sDatas;
     }
@@ -379,7 +394,14 @@ public class GlobalManager : MonoBehaviour
         }
         catch (Exception e)
         {
-            return;
+            try
+            {
+                CurrentSaveData = JsonUtility.FromJson<SData>(jsonStr);
+            }
+            catch (Exception)
+            {
+                return;
+            }
         }
 
         // After loading, the data points at the slot folder, while its files are copied to the
@@ -412,7 +434,14 @@ public class GlobalManager : MonoBehaviour
         }
         catch (Exception e)
         {
-            return;
+            try
+            {
+                CurrentSaveData = JsonUtility.FromJson<SData>(jsonStr);
+            }
+            catch (Exception)
+            {
+                return;
+            }
         }
 
         CurrentSaveData.saveDirectory = AutoSavePath;

@@ -47,7 +47,7 @@ public class AdmobInterstitial : AdsBase
 
     public override void RequestAd()
     {
-		// Only one load runs at a time. RetryQuest and OnAdLoaded clear the flag.
+		// Only one load runs at a time. RetryRequest and OnAdLoaded clear the flag.
 		if (isLoadingAd) return;
 		// A loaded interstitial that has not been shown is kept.
 		if (interstitial != null && interstitial.IsLoaded()) return;
@@ -94,7 +94,7 @@ public class AdmobInterstitial : AdsBase
 	/// The flag is cleared first so the delayed RequestAd gets past its guard. CancelInvoke keeps
 	/// at most one retry pending, 5 s out.
 	/// </summary>
-	void RetryQuest()
+	void RetryRequest()
 	{
 		isLoadingAd = false;
 		CancelInvoke("RequestAd");
@@ -111,7 +111,7 @@ public class AdmobInterstitial : AdsBase
 	}
 	public void OnAdFailedToLoad(object sender, EventArgs args)
 	{
-		RetryQuest();
+		RetryRequest();
 
 		Debug.Log("AdmobInterstitial OnAdFailedToLoad:" + args.ToString());
 
@@ -125,7 +125,7 @@ public class AdmobInterstitial : AdsBase
 	/// </summary>
 	public void OnAdClosed(object sender, EventArgs args)
 	{
-		RetryQuest();
+		RetryRequest();
 
 		Debug.Log("AdmobInterstitial OnAdClosed:" + args.ToString());
 	}

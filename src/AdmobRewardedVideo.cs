@@ -98,7 +98,7 @@ public class AdmobRewardedVideo : AdsBase
 	}
 
 
-	void RetryQuest()
+	void RetryRequest()
 	{
 		isLoadingAd = false;
 		CancelInvoke("RequestAd");
@@ -117,7 +117,7 @@ public class AdmobRewardedVideo : AdsBase
 	/// </summary>
 	public void OnAdFailedToLoad(object sender, EventArgs args)
 	{
-		RetryQuest();
+		RetryRequest();
 	}
 
 	/// <summary>
@@ -128,7 +128,7 @@ public class AdmobRewardedVideo : AdsBase
 		if(videoCallBack != null)
 			videoCallBack(curReward.Amount > 0 ? true:false, curReward.Type, (float)curReward.Amount);
 
-		RetryQuest();
+		RetryRequest();
 
 		Debug.Log("AdmobRewardedVideo OnAdClose:" + args.ToString());
     }

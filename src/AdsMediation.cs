@@ -263,7 +263,7 @@ public class AdsMediation : MonoBehaviour, IAdsApater
 
     }
 
-    public void RequestInterstital(string location = "Default")
+    public void RequestInterstitial(string location = "Default")
     {
         AdsConfigure adsConfigure = GetConfigByType(AdsType.Interstitial);
         RequestAds(adsConfigure, location);

@@ -212,11 +212,11 @@ public class ChannelSDKPlugin : MonoBehaviour
         curLoginSuccess = loginSuccess;
         if (isAdd)
         {
-            channelPlugin.OnLoginSuccess += LoginSuccesslCallback;
+            channelPlugin.OnLoginSuccess += LoginSuccessCallback;
         }
         else
         {
-            channelPlugin.OnLoginSuccess -= LoginSuccesslCallback;
+            channelPlugin.OnLoginSuccess -= LoginSuccessCallback;
         }
     }
 
@@ -232,7 +232,7 @@ public class ChannelSDKPlugin : MonoBehaviour
         }
     }
 
-    private void LoginSuccesslCallback(object sender, MaxLoginSuccessEventArgs args)
+    private void LoginSuccessCallback(object sender, MaxLoginSuccessEventArgs args)
     {
         if (curLoginSuccess != null)
         {

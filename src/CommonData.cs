@@ -83,14 +83,14 @@ public class SData
         ReflashHUD();
     }
 
-    public bool StShiledStatue()
+    public bool StShieldState()
     {
         return shiledst;
     }
 
-    public bool follor23wallEnough()
+    public bool floor23wallEnough()
     {
-        // True only at exactly 43; every AddFollor23wall call moves the count past it again.
+        // True only at exactly 43; every AddFloor23wall call moves the count past it again.
         return follor23wall == 43;
     }
 
@@ -380,10 +380,10 @@ public class SData
         ReflashHUD();
     }
 
-    public void AddFollor23wall()
+    public void AddFloor23wall()
     {
         follor23wall++;
-        Debug.Log("AddFollor23wall " + follor23wall);
+        Debug.Log("AddFloor23wall " + follor23wall);
         Save();
     }
 
@@ -416,7 +416,7 @@ public class SData
         Save();
     }
 
-    public void SetDireciton(MoveDirecion move)
+    public void SetDirection(MoveDirecion move)
     {
         this.direction = move;
         Save();
@@ -579,10 +579,10 @@ public class UHero : MonoBehaviour
         SetIdle();
     }
 
-    public void SetHeroDirecion(MoveDirecion move)
+    public void SetHeroDirection(MoveDirecion move)
     {
         HeroDirection = move;
-        spriteRenderer.sprite = GetDirecionSprite();
+        spriteRenderer.sprite = GetDirectionSprite();
     }
 
     public void SetIdle()
@@ -605,17 +605,17 @@ public class UHero : MonoBehaviour
         spriteRenderer.sprite = GlobalManager.DefaultCenter.GetSprite(src, old);
     }
 
-    public void MovePath(MoveDirecion direcion, float MoveSize, float MoveTime, CallBackFunction callBackFunction)
+    public void MovePath(MoveDirecion direction, float MoveSize, float MoveTime, CallBackFunction callBackFunction)
     {
-        HeroDirection = direcion;
-        MoveAnimation move = heroData.GetAnimation(direcion);
+        HeroDirection = direction;
+        MoveAnimation move = heroData.GetAnimation(direction);
         if (move == null)
             return;
 
         // The grid row and column change at the start of the tween, but they are pushed to the
         // global data only in the completion callback.
         Vector3 MovePosition = this.transform.localPosition;
-        switch (direcion)
+        switch (direction)
         {
             case MoveDirecion.Up:
                 MovePosition.y = MovePosition.y + MoveSize;
@@ -641,7 +641,7 @@ public class UHero : MonoBehaviour
         move_seq.AppendCallback(() =>
         {
             GlobalManager.DefaultCenter.SetRowCol(row, col);
-            GlobalManager.DefaultCenter.SetDireciton(direcion);
+            GlobalManager.DefaultCenter.SetDirection(direction);
             if (callBackFunction != null)
                 callBackFunction();
         });
@@ -655,13 +655,13 @@ public class UHero : MonoBehaviour
             StartCoroutine(UpdateNewRender(ListFrame, MoveTime));
     }
 
-    IEnumerator UpdateOldRender(List<string> ListAnimation, float TotleTime)
+    IEnumerator UpdateOldRender(List<string> ListAnimation, float TotalTime)
     {
         int RenderIndex = 0;
         // Ping-pong playback: 3 frames give 5 steps (0,1,2,1,0), with the total time split evenly.
-        int TotleFrame = ListAnimation.Count * 2 - 1;
-        float interval = TotleTime / TotleFrame;
-        for (int index = 0; index < TotleFrame; index++)
+        int TotalFrame = ListAnimation.Count * 2 - 1;
+        float interval = TotalTime / TotalFrame;
+        for (int index = 0; index < TotalFrame; index++)
         {
             var imagePath = "resource_" + ListAnimation[RenderIndex];
             Sprite _sprite = GlobalManager.DefaultCenter.readSrcUnit.GetSprite(imagePath);
@@ -679,12 +679,12 @@ public class UHero : MonoBehaviour
         }
     }
 
-    IEnumerator UpdateNewRender(List<string> ListAnimation, float TotleTime)
+    IEnumerator UpdateNewRender(List<string> ListAnimation, float TotalTime)
     {
         MoveFrame moveFrame = GetMoveFrame();
         // Shows NewMoveFrameInterval frames per step, continuing from the direction's saved index
         // and wrapping to 0.
-        float interval = TotleTime / NewMoveFrameInterval;
+        float interval = TotalTime / NewMoveFrameInterval;
 
         for (int index = 0; index < NewMoveFrameInterval; index++)
         {
@@ -710,7 +710,7 @@ public class UHero : MonoBehaviour
         return null;
     }
 
-    public Sprite GetDirecionSprite()
+    public Sprite GetDirectionSprite()
     {
 
         MoveAnimation move = heroData.GetAnimation(HeroDirection);

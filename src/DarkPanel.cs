@@ -9,12 +9,12 @@ public class DarkPanel : MonoBehaviour
     public float LayerStayTime;
     public float LayerOutTime;
     
-    private Image MaskIamge;
+    private Image MaskImage;
     private CallBackFunction _callBackFunction;
     Color disColor = new Color(0,0,0,0);
     void Awake()
     {
-        MaskIamge = GetComponent<Image>();
+        MaskImage = GetComponent<Image>();
     }
 
     // Start is called before the first frame update
@@ -32,7 +32,7 @@ public class DarkPanel : MonoBehaviour
         TextLayer.gameObject.SetActive(false);
         _callBackFunction = callBackFunction;
         Sequence se = DOTween.Sequence();
-        se.Append(MaskIamge.DOColor(color, 1));
+        se.Append(MaskImage.DOColor(color, 1));
         se.AppendCallback(() =>
         {
             callBackFunction();
@@ -66,14 +66,14 @@ public class DarkPanel : MonoBehaviour
         seqText.Append(TextLayer.DOColor(disColor, LayerOutTime));
         TextLayer.gameObject.SetActive(true);
         Sequence se = DOTween.Sequence();
-        se.Append(MaskIamge.DOColor(Color.black, layerIn));
+        se.Append(MaskImage.DOColor(Color.black, layerIn));
         se.AppendCallback(() =>
         {
             if(callBackFunction !=null)
                 callBackFunction();
         });
         se.AppendInterval(layerStay);
-        se.Append(MaskIamge.DOColor(disColor, LayerOutTime));
+        se.Append(MaskImage.DOColor(disColor, LayerOutTime));
         // The panel and the text are hidden only after the fade-out has finished.
         se.AppendCallback(()=>{
             gameObject.SetActive(false);

@@ -105,7 +105,7 @@ using DG.Tweening;
         /// Shows a single sentence with no follow-up. data is cleared so OnClickAction, ShowMessage
         /// and NoteContext skip the dialog-specific actions and only invoke the callback.
         /// </summary>
-        public void ShowDiogueData(DialoguesData dialoguesData, CallBackFunction callBackFunction)
+        public void ShowDialogueData(DialoguesData dialoguesData, CallBackFunction callBackFunction)
         {
             gameObject.SetActive(true);
             data = null;

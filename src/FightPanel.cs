@@ -89,7 +89,7 @@ using TMPro;
             }
 
             ImageHero.sprite = IGameManager.DefaultCenter.uHero.GetFightSprite();
-			int Hp = GlobalManager.DefaultCenter.GetHerpHp();
+			int Hp = GlobalManager.DefaultCenter.GetHeroHp();
 			int Attack = GlobalManager.DefaultCenter.GetAttack();
 			int Defense = GlobalManager.DefaultCenter.GetDefense();
 
@@ -129,7 +129,7 @@ using TMPro;
                 }
             }
 
-            int dHeroHp = GlobalManager.DefaultCenter.GetHerpHp();//累加计算
+            int dHeroHp = GlobalManager.DefaultCenter.GetHeroHp();//累加计算
 			// The hero's damage per round is not clamped. If it is zero or negative, AttackCount
 			// is not meaningful and the loop cannot reduce enemy hp.
 			int dHeroAttack = GlobalManager.DefaultCenter.GetAttack()* DoubleAttack - enemy.defense;

@@ -42,12 +42,12 @@ public class IHero
     /// <summary>
     /// Returns the first animation for that direction, or null.
     /// </summary>
-    public MoveAnimation GetAnimation(MoveDirecion direcion)
+    public MoveAnimation GetAnimation(MoveDirecion direction)
     {
         for (int i = 0; i < ListMoveAnimation.Count; i++)
         {
             MoveAnimation animation = ListMoveAnimation[i];
-            if (animation.Direcion == direcion)
+            if (animation.Direcion == direction)
                 return animation;
         }
 

@@ -176,7 +176,7 @@ public class GlobalManager : MonoBehaviour
         // Old files are removed before copying so maps left over from an earlier save in this slot
         // do not survive.
         DeleteFile(path);
-        CopyFileFromDirectiory(AutoSavePath, path);
+        CopyFileFromDirectory(AutoSavePath, path);
 
         Debug.Log("SaveGame " + index + " 保存成功");
         SaveInPrefabs(index, 1);
@@ -410,7 +410,7 @@ public class GlobalManager : MonoBehaviour
         CurrentSaveData.savePath = path;
         CurrentSaveData.ReflashHUD();
 
-        CopyFileFromDirectiory(SaveDirectory + "/" + index.ToString(), AutoSavePath);
+        CopyFileFromDirectory(SaveDirectory + "/" + index.ToString(), AutoSavePath);
     }
 
     public void LoadAutoData()
@@ -504,40 +504,40 @@ public class GlobalManager : MonoBehaviour
     /// <summary>
     /// 清空B文件夹，复制A文件夹到B文件夹
     /// </summary>
-    void CopyFileFromDirectiory(string DirectioryA, string DirectioryB)
+    void CopyFileFromDirectory(string DirectoryA, string DirectoryB)
     {
-        if (!Directory.Exists(DirectioryA))
+        if (!Directory.Exists(DirectoryA))
         {
             return;
         }
-        if (!Directory.Exists(DirectioryB))
+        if (!Directory.Exists(DirectoryB))
         {
-            Directory.CreateDirectory(DirectioryB);
+            Directory.CreateDirectory(DirectoryB);
         }
 
-        DeleteFile(DirectioryB);
+        DeleteFile(DirectoryB);
 
         // Only top-level files are copied; subfolders are ignored.
-        string[] directories = Directory.GetFiles(DirectioryA);
+        string[] directories = Directory.GetFiles(DirectoryA);
         for (int i = 0; i < directories.Length; i++)
         {
             string path = directories[i];
             Debug.Log("Path " + path);
             string str = "/" + Path.GetFileName(path);
-            str = DirectioryB + str;
+            str = DirectoryB + str;
             File.Copy(path, str);
         }
     }
 
-    void DeleteFile(string DirectioryPath, bool removeDire = false)
+    void DeleteFile(string DirectoryPath, bool removeDire = false)
     {
-        if (!Directory.Exists(DirectioryPath))
+        if (!Directory.Exists(DirectoryPath))
         {
             return;
         }
 
         // Only files are deleted, so Directory.Delete fails if the folder still holds subfolders.
-        string[] directories = Directory.GetFiles((DirectioryPath));
+        string[] directories = Directory.GetFiles((DirectoryPath));
         for (int i = 0; i < directories.Length; i++)
         {
             string path = directories[i];
@@ -547,9 +547,9 @@ public class GlobalManager : MonoBehaviour
 
         if (removeDire)
         {
-            if (Directory.Exists(DirectioryPath))
+            if (Directory.Exists(DirectoryPath))
             {
-                Directory.Delete(DirectioryPath);
+                Directory.Delete(DirectoryPath);
             }
         }
     }
@@ -762,7 +762,7 @@ public class GlobalManager : MonoBehaviour
         CurrentSaveData.SetHeroHp(value);
     }
 
-    public int GetHerpHp()
+    public int GetHeroHp()
     {
         return CurrentSaveData.HeroHp;
     }
@@ -815,14 +815,14 @@ public class GlobalManager : MonoBehaviour
 
     #region 23层墙壁
     //增加23层使用 牢不可破的墙壁
-    public void AddFollor23wall()
+    public void AddFloor23wall()
     {
-        CurrentSaveData.AddFollor23wall();
+        CurrentSaveData.AddFloor23wall();
     }
 
-    public bool StShiledStatue()
+    public bool StShieldState()
     {
-        return CurrentSaveData.StShiledStatue();
+        return CurrentSaveData.StShieldState();
     }
     #endregion
 
@@ -853,9 +853,9 @@ public class GlobalManager : MonoBehaviour
     #endregion
 
 
-    public bool follor23wallEnough()
+    public bool floor23wallEnough()
     {
-        return CurrentSaveData.follor23wallEnough();
+        return CurrentSaveData.floor23wallEnough();
     }
 
     #region 层数
@@ -871,9 +871,9 @@ public class GlobalManager : MonoBehaviour
         CurrentSaveData.SetRowCol(row, col);
     }
 
-    public void SetDireciton(MoveDirecion move)
+    public void SetDirection(MoveDirecion move)
     {
-        CurrentSaveData.SetDireciton(move);
+        CurrentSaveData.SetDirection(move);
     }
 
     public int GetLayer()

@@ -6,7 +6,7 @@ public interface IAdsApater
     bool IsInitialize();
     void Initialize();
     void RequestBanner(string location = "Default");
-    void RequestInterstital(string location = "Default");
+    void RequestInterstitial(string location = "Default");
     void RequestRewardedVideo(string location = "Default");
     void HideBanner(string location = "Default");
     void ShowBanner(string location = "Default");

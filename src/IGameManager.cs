@@ -79,7 +79,7 @@ public class IGameManager : MonoBehaviour {
     private bool Flag_Lock=false;
     private bool flag_Moving = false;
 
-    private MoveDirecion Direcion;
+    private MoveDirecion Direction;
     
     
     private List<NotificationData> ListNotificationData = new List<NotificationData>();
@@ -88,7 +88,7 @@ public class IGameManager : MonoBehaviour {
 
     private UUnit EventUnit;
 
-    private List<EventSequeue> ListEventSeuque;
+    private List<EventSequeue> ListEventSequeue;
     private int EventCount = 0;
     private int SpecialID = 0;
 
@@ -149,9 +149,9 @@ public class IGameManager : MonoBehaviour {
 
         // CheckMove either lets the step proceed or handles the blocked cell itself and then calls
         // AfterMover. AfterMover releases flag_Moving, so a blocked move still unlocks input.
-        if (!CheckMove(Direcion,AfterMover))
+        if (!CheckMove(Direction,AfterMover))
         {
-            uHero.SetHeroDirecion(Direcion);             /*仅仅修改方向*/
+            uHero.SetHeroDirection(Direction);             /*仅仅修改方向*/
             SaveHeroAndLayer();                                 /*保持方向*/
             return;
         }
@@ -160,7 +160,7 @@ public class IGameManager : MonoBehaviour {
 
         float gridSize = GlobalManager.DefaultCenter.GridSize;
         float Time = GlobalManager.DefaultCenter.MoveTime;
-        uHero.MovePath(Direcion,gridSize,Time,AfterMover);    
+        uHero.MovePath(Direction,gridSize,Time,AfterMover);    
     }
     /// <returns>不能移动 返回 false</returns>
     bool CheckMove(MoveDirecion moveDirecion,CallBackFunction callBackFunction)
@@ -251,7 +251,7 @@ public class IGameManager : MonoBehaviour {
         }
         if (data.elementType == ElementType.stair)
         {
-            StairUnKnow(unit);
+            StairUnknown(unit);
             return;
         }
          /*InAction*/
@@ -275,7 +275,7 @@ public class IGameManager : MonoBehaviour {
         // The notification must carry a MoveDirecion under this key, or the cast throws.
         MoveDirecion moveDirecion =(MoveDirecion) hashtable["MoveDirecion"];
         
-        Direcion = moveDirecion;
+        Direction = moveDirecion;
 
         MoveHero();        
     }
@@ -363,7 +363,7 @@ public class IGameManager : MonoBehaviour {
         if (unit.iData.elementData.IsEmpty())
         {
             MatrixUnit[row,col] = null;
-            unit.DestoryUUnit(true);
+            unit.DestroyUUnit(true);
         }
 
         AudioManager.SharedInstance.PlaySound("sound_good");
@@ -411,7 +411,7 @@ public class IGameManager : MonoBehaviour {
         
         GlobalManager.DefaultCenter.ReachLayer(TestMapIndex);
     }
-    void StairUnKnow(UUnit unit)
+    void StairUnknown(UUnit unit)
     {
         ElementData elementData = unit.iData.elementData;
         Debug.Log("StairUpDown  " + elementData.element);
@@ -463,8 +463,8 @@ public class IGameManager : MonoBehaviour {
     }
     void OpenDoorUnit(UUnit unit,CallBackFunction callBackFunction)
     {
-        int orginRow = unit.row;
-        int orginCol = unit.col;
+        int originRow = unit.row;
+        int originCol = unit.col;
 
         AudioManager.SharedInstance.PlaySound("sound_door");
         // The state changes wait for the open animation. The matrix cell is cleared only if the
@@ -489,8 +489,8 @@ public class IGameManager : MonoBehaviour {
                                         // The original row and col are captured before the
                                         // animation so the cell can be cleared even if the unit is
                                         // changed meanwhile.
-                                        MatrixUnit[orginRow,orginCol] = null;                                        
-                                        unit.FadeOut(()=>{unit.DestoryUUnit(true);});
+                                        MatrixUnit[originRow,originCol] = null;                                        
+                                        unit.FadeOut(()=>{unit.DestroyUUnit(true);});
                                     }           
                                     if  (callBackFunction != null)
                                     {
@@ -548,16 +548,16 @@ public class IGameManager : MonoBehaviour {
     }
     void OpenWall(UUnit unit)
     {
-        int orginRow = unit.row;
-        int orginCol = unit.col;
+        int originRow = unit.row;
+        int originCol = unit.col;
         unit.OpenWall(()=>{ /*动画完成*/
             unit.SetElementEmpty();
             if (unit.iData.elementData.IsEmpty())
             {
-                MatrixUnit[orginRow,orginCol] = null;
+                MatrixUnit[originRow,originCol] = null;
             }
             unit.FadeOut(()=>{
-                unit.DestoryUUnit(true);
+                unit.DestroyUUnit(true);
             });
         });    
     }
@@ -588,15 +588,15 @@ public class IGameManager : MonoBehaviour {
     {
         int row = uHero.row;
         int col = uHero.col;
-        MoveDirecion direciton = uHero.HeroDirection;
+        MoveDirecion direction = uHero.HeroDirection;
 
-        if (direciton == MoveDirecion.Left)
+        if (direction == MoveDirecion.Left)
             col--;
-        else if (direciton == MoveDirecion.Right)
+        else if (direction == MoveDirecion.Right)
             col++;
-        else if(direciton == MoveDirecion.Up)
+        else if(direction == MoveDirecion.Up)
             row--;
-        else if (direciton == MoveDirecion.Down)
+        else if (direction == MoveDirecion.Down)
             row++;
 
         // These bounds use > instead of >=, so a row or col equal to MapRow or MapCol passes this
@@ -653,7 +653,7 @@ public class IGameManager : MonoBehaviour {
     {
         int row = 0;
         int col = 0;
-        ConvetToRowCol(index,ref row,ref col);
+        ConvertToRowCol(index,ref row,ref col);
 
         flag_Moving = true;
 
@@ -668,7 +668,7 @@ public class IGameManager : MonoBehaviour {
             Vector3 destPos = GetPos(row,col);  /*位置切换*/
             uHero.transform.localPosition = destPos;
             uHero.SetRowCol (row, col);
-            uHero.SetHeroDirecion(MoveDirecion.Right);
+            uHero.SetHeroDirection(MoveDirecion.Right);
 
             uHero.spriteRenderer.enabled = false;   /*显示传送物体*/
 
@@ -744,7 +744,7 @@ public class IGameManager : MonoBehaviour {
             {
                 int index = action.TargetIndex;
                 int row=0,col=0;
-                ConvetToRowCol(index,ref row,ref col);
+                ConvertToRowCol(index,ref row,ref col);
                 string Msg = action.Msg;
 
                 // A message of "otherlayer" followed by a floor number edits the saved map of
@@ -800,7 +800,7 @@ public class IGameManager : MonoBehaviour {
                         if (unit.iData.elementData.IsEmpty())
                         {
                             MatrixUnit[row,col] = null;
-                            unit.FadeOut(()=>{unit.DestoryUUnit(true);});
+                            unit.FadeOut(()=>{unit.DestroyUUnit(true);});
                         }
                     }                                                
                 }
@@ -815,7 +815,7 @@ public class IGameManager : MonoBehaviour {
                     if (unit != null)
                     {
                         MatrixUnit[row,col] = null;
-                        unit.DestoryUUnit(false);                    
+                        unit.DestroyUUnit(false);                    
                     }
                     UUnit destUUnit = GlobalManager.DefaultCenter.GetUUnit (target.element);
                     if (destUUnit)
@@ -850,7 +850,7 @@ public class IGameManager : MonoBehaviour {
                 }
                 if (MsgTmp == "floor_23_wall")
                 {
-                    GlobalManager.DefaultCenter.AddFollor23wall();
+                    GlobalManager.DefaultCenter.AddFloor23wall();
                 }
                 if (MsgTmp == ("-hp"))
                 {
@@ -900,7 +900,7 @@ public class IGameManager : MonoBehaviour {
                 // condition.
                 if (checkCondition.Msg=="st_shield_state")
                 {
-                    flag_check = GlobalManager.DefaultCenter.StShiledStatue();
+                    flag_check = GlobalManager.DefaultCenter.StShieldState();
                     if (flag_check == true)
                     {                        
                         flag_check = false;     /*这个是为真  跳出*/
@@ -916,7 +916,7 @@ public class IGameManager : MonoBehaviour {
                 {
                     int index = checkCondition.TargetIndex;
                     int row=0,col=0;
-                    ConvetToRowCol(index,ref row,ref col);
+                    ConvertToRowCol(index,ref row,ref col);
                     UUnit unit = MatrixUnit[row,col];
 
                     
@@ -1029,7 +1029,7 @@ public class IGameManager : MonoBehaviour {
             return;
         }
 
-        ListEventSeuque = specialEvent.ListEventSequeue;
+        ListEventSequeue = specialEvent.ListEventSequeue;
 
         #region "对于后面的修改不想影响源文件的需要深拷贝"
         // The shared event definition is deep copied through binary serialization, because steps
@@ -1040,7 +1040,7 @@ public class IGameManager : MonoBehaviour {
             IFormatter formatter = new System.Runtime.Serialization.Formatters.Binary.BinaryFormatter();
             formatter.Serialize(objectStream, specialEvent.ListEventSequeue);
             objectStream.Seek(0, System.IO.SeekOrigin.Begin);
-            ListEventSeuque = formatter.Deserialize(objectStream) as List<EventSequeue>;
+            ListEventSequeue = formatter.Deserialize(objectStream) as List<EventSequeue>;
             
         }
         #endregion
@@ -1054,7 +1054,7 @@ public class IGameManager : MonoBehaviour {
     {
         // An empty queue ends the event. The scenario is cleared so it will not fire again, and
         // hero, floor and map state are saved.
-        if (ListEventSeuque.Count == 0)
+        if (ListEventSequeue.Count == 0)
         {
             
             flag_Moving = false;
@@ -1068,8 +1068,8 @@ public class IGameManager : MonoBehaviour {
 
             return;
         }
-        EventSequeue eventSequeue = ListEventSeuque[0];
-        ListEventSeuque.RemoveAt(0);
+        EventSequeue eventSequeue = ListEventSequeue[0];
+        ListEventSequeue.RemoveAt(0);
                 
         // All events in a step start at once. The next step starts only after each of them has
         // called EventComplete, so every path in doPerEvent must call its callback exactly once.
@@ -1175,14 +1175,14 @@ public class IGameManager : MonoBehaviour {
         }
         if (special.dialog != null && special.dialog.Count>0)
         {
-            dialoguePanel.ShowDiogueData(special.dialog[0],callBackFunction);
+            dialoguePanel.ShowDialogueData(special.dialog[0],callBackFunction);
             return;
         }
 
         int index = special.targetIndex;
         int row=0,col=0;
 
-        ConvetToRowCol(index,ref row,ref col);        
+        ConvertToRowCol(index,ref row,ref col);        
         UUnit unit = MatrixUnit[row,col];
                 
 
@@ -1205,7 +1205,7 @@ public class IGameManager : MonoBehaviour {
                 {
                     unit.SetElementEmpty();
                     MatrixUnit[row,col] = null;                
-                    unit.FadeOut(()=>{unit.DestoryUUnit(false);});
+                    unit.FadeOut(()=>{unit.DestroyUUnit(false);});
                 }
             }
             else
@@ -1216,7 +1216,7 @@ public class IGameManager : MonoBehaviour {
                 if (unit != null)
                 {
                     MatrixUnit[row,col] = null;
-                    unit.DestoryUUnit(false);                    
+                    unit.DestroyUUnit(false);                    
                 }
                 UUnit destUUnit = GlobalManager.DefaultCenter.GetUUnit (target.element);
                 if (destUUnit)
@@ -1241,7 +1241,7 @@ public class IGameManager : MonoBehaviour {
             if (unit != null)
             {
                 unit.SetElementEmpty();
-                unit.FadeOut(()=>{unit.DestoryUUnit(false);});
+                unit.FadeOut(()=>{unit.DestroyUUnit(false);});
 
             }
             callBackFunction();
@@ -1258,7 +1258,7 @@ public class IGameManager : MonoBehaviour {
             MatrixUnit[row,col] = null;
             int targetRow = 0;
             int targetCol = 0;
-            ConvetToRowCol(special.MovetoIndex,ref targetRow,ref targetCol );
+            ConvertToRowCol(special.MovetoIndex,ref targetRow,ref targetCol );
             Vector3 destPos = GetPos(targetRow,targetCol);
             
             unit.SetRowCol(targetRow,targetCol);
@@ -1269,7 +1269,7 @@ public class IGameManager : MonoBehaviour {
                 if (special.moveCallBackRemove)
                 {
                     unit.SetElementEmpty();
-                    unit.FadeOut(()=>{unit.DestoryUUnit(false);});
+                    unit.FadeOut(()=>{unit.DestroyUUnit(false);});
                 }
                 else
                 {
@@ -1315,7 +1315,7 @@ public class IGameManager : MonoBehaviour {
         bool flag_check = false;
         // Only the "floor_23_wall" condition is known here. Any other condition shows the
         // no-branch, which must be non-empty.
-        if (conditionDialog.Condition == "floor_23_wall" && GlobalManager.DefaultCenter.follor23wallEnough())
+        if (conditionDialog.Condition == "floor_23_wall" && GlobalManager.DefaultCenter.floor23wallEnough())
         {
             flag_check = true;
         }
@@ -1347,7 +1347,7 @@ public class IGameManager : MonoBehaviour {
         }  
         
         int harm=0;
-        if (!FightReuslt(enemy,ref harm))
+        if (!FightResult(enemy,ref harm))
         {
             ShowMessage("无法打败");
             callBackFunction();
@@ -1423,7 +1423,7 @@ public class IGameManager : MonoBehaviour {
         }
 
         // The unit is kept if an after-action gave it new content during the fade.
-        unit.FadeOut(()=>{if (unit.iData.elementData.IsEmpty()){unit.DestoryUUnit(true);}});
+        unit.FadeOut(()=>{if (unit.iData.elementData.IsEmpty()){unit.DestroyUUnit(true);}});
 
         if (enemy.money > 0)
         {
@@ -1548,7 +1548,7 @@ public class IGameManager : MonoBehaviour {
     /// Map data is a flat list for the 11x11 playable interior, and the matrix adds a one-cell
     /// border ring. For example, index 12 gives row 12/11+1 = 2 and col 12%11+1 = 2.
     /// </summary>
-    void ConvetToRowCol(int index,ref int row,ref int col)
+    void ConvertToRowCol(int index,ref int row,ref int col)
     {
         row = index/11 + 1;
         col = index%11 + 1;
@@ -1557,7 +1557,7 @@ public class IGameManager : MonoBehaviour {
 
 
     /// <summary>
-    /// This is the inverse of ConvetToRowCol. It strips the border offset before flattening, so
+    /// This is the inverse of ConvertToRowCol. It strips the border offset before flattening, so
     /// (2,2) gives (1*11)+1 = 12. It only holds for interior cells.
     /// </summary>
     int ConvertRowColToSrcMap(int row,int col)
@@ -1671,7 +1671,7 @@ public class IGameManager : MonoBehaviour {
 
                 if (data.IsEmpty())
                     continue;
-                ConvetToRowCol(i,ref row,ref col);
+                ConvertToRowCol(i,ref row,ref col);
 
                 UUnit uUnit = GlobalManager.DefaultCenter.GetUUnit (data.element);
                 if (uUnit)
@@ -1720,7 +1720,7 @@ public class IGameManager : MonoBehaviour {
 
                 uHero.transform.localPosition = destPos;
                 uHero.SetRowCol(row,col);
-                uHero.SetHeroDirecion(moveDirecion);
+                uHero.SetHeroDirection(moveDirecion);
                 // On load the landing cell's triggers run again through AfterMover. This also
                 // clears the move lock.
                 AfterMover();
@@ -1768,13 +1768,13 @@ public class IGameManager : MonoBehaviour {
                     UUnit bottomUnit = MatrixUnit[i+1,j];
                     if (IsWall(bottomUnit))
                     {                                                                   
-                        tmpUnit.SetHightWall();
+                        tmpUnit.SetHighWall();
                     }              
                     else    
                     {
                         if (IsDoor(bottomUnit))
                         {
-                            tmpUnit.SetHightWall();
+                            tmpUnit.SetHighWall();
                         }                                                       
                         else
                         {
@@ -1813,7 +1813,7 @@ public class IGameManager : MonoBehaviour {
     {
         GlobalManager.DefaultCenter.SetLayer(TestMapIndex);
         GlobalManager.DefaultCenter.SetRowCol(uHero.row,uHero.col);        
-        GlobalManager.DefaultCenter.SetDireciton(uHero.HeroDirection);            
+        GlobalManager.DefaultCenter.SetDirection(uHero.HeroDirection);            
     }
 
     public void SaveToMap(UUnit uUnit)
@@ -2002,7 +2002,7 @@ public class IGameManager : MonoBehaviour {
     }
 
     /*计算战斗结果 true 为胜利*/
-    public bool FightReuslt(IEnemy enemy, ref int Harm)
+    public bool FightResult(IEnemy enemy, ref int Harm)
     {   
         // This multiplier becomes 2 only when the hero holds the tool this enemy is weak to.
         // HasTools reports -1000 when the tool is absent.
@@ -2016,7 +2016,7 @@ public class IGameManager : MonoBehaviour {
             }
         }
         
-        int heroHp = GlobalManager.DefaultCenter.GetHerpHp();
+        int heroHp = GlobalManager.DefaultCenter.GetHeroHp();
         int HeroHarm = GlobalManager.DefaultCenter.GetAttack()*First - enemy.defense;
         
         /*破防*/

@@ -40,17 +40,17 @@ public class IReadDoor : IRead {
 				tmpData.elementType = ElementType.door;
 				tmpData.DataName = itmStr [(int)ResourceTableColumn.GoodsName];
 				string Old = itmStr [(int)ResourceTableColumn.OldPath];
-				string[] OldArry=Old.Split ('|');
-				for (int i = 0; i < OldArry.Length; i++) {
-					tmpData.ListOldPath.Add (OldArry[i]);
+				string[] OldArray=Old.Split ('|');
+				for (int i = 0; i < OldArray.Length; i++) {
+					tmpData.ListOldPath.Add (OldArray[i]);
 
 				}
 				string New = itmStr [(int)ResourceTableColumn.NewPath];
 				// An empty cell adds nothing; "a|b" adds two paths.
 				if (New != string.Empty) {
-					string[] NewArry=New.Split ('|');
-					for (int i = 0; i < NewArry.Length; i++) {
-						tmpData.ListNewPath.Add (NewArry[i]);
+					string[] NewArray=New.Split ('|');
+					for (int i = 0; i < NewArray.Length; i++) {
+						tmpData.ListNewPath.Add (NewArray[i]);
 					}
 				}
 				// The open-key text must match an OpenDoor name to be converted.

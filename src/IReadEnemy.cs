@@ -51,16 +51,16 @@ public class IReadEnemy : IRead {
 				tmpData.DataName = itmStr [(int)ResourceTableColumn.GoodsName];
 				string Old = itmStr [(int)ResourceTableColumn.OldPath];
 				// An empty old-path cell still adds one empty-string entry.
-				string[] OldArry=Old.Split ('|');
-				for (int i = 0; i < OldArry.Length; i++) {
-					tmpData.ListOldPath.Add (OldArry[i]);
+				string[] OldArray=Old.Split ('|');
+				for (int i = 0; i < OldArray.Length; i++) {
+					tmpData.ListOldPath.Add (OldArray[i]);
 
 				}
 				string New = itmStr [(int)ResourceTableColumn.NewPath];
 				if (New != string.Empty) {
-					string[] NewArry=New.Split ('|');
-					for (int i = 0; i < NewArry.Length; i++) {
-						tmpData.ListNewPath.Add (NewArry[i]);
+					string[] NewArray=New.Split ('|');
+					for (int i = 0; i < NewArray.Length; i++) {
+						tmpData.ListNewPath.Add (NewArray[i]);
 					}
 				}
 				tmpData.ShowName=itmStr [(int)ResourceTableColumn.ShowName];

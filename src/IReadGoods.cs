@@ -62,17 +62,17 @@ public class IReadGoods : IRead {
 				IGoods tmpData = new IGoods();
 				tmpData.elementType = ElementType.goods;
 				string Old = itmStr [(int)ResourceTableColumn.OldPath];
-				string[] OldArry=Old.Split ('|');
-				for (int i = 0; i < OldArry.Length; i++) {
-					tmpData.ListOldPath.Add (OldArry[i]);
+				string[] OldArray=Old.Split ('|');
+				for (int i = 0; i < OldArray.Length; i++) {
+					tmpData.ListOldPath.Add (OldArray[i]);
 
 				}
 				string New = itmStr [(int)ResourceTableColumn.NewPath];
 				// An empty new-path cell adds no entries.
 				if (New != string.Empty) {
-					string[] NewArry=New.Split ('|');
-					for (int i = 0; i < NewArry.Length; i++) {
-						tmpData.ListNewPath.Add (NewArry[i]);
+					string[] NewArray=New.Split ('|');
+					for (int i = 0; i < NewArray.Length; i++) {
+						tmpData.ListNewPath.Add (NewArray[i]);
 					}
 				}
 				tmpData.DataName=itmStr [(int)ResourceTableColumn.GoodsName];

@@ -39,17 +39,17 @@ public class IReadHeroMove : IRead {
 				tmpData.Direcion=StringHelper.ConvertToEnum<MoveDirecion>(itmStr [(int)ResourceTableColumn.MoveDirection]);
 				string Old = itmStr [(int)ResourceTableColumn.OldPath];
 				// An empty old-path cell still yields one empty entry.
-				string[] OldArry=Old.Split ('|');
-				for (int i = 0; i < OldArry.Length; i++) {
-					tmpData.ListOldPath.Add (OldArry[i]);
+				string[] OldArray=Old.Split ('|');
+				for (int i = 0; i < OldArray.Length; i++) {
+					tmpData.ListOldPath.Add (OldArray[i]);
 
 				}
 				string New = itmStr [(int)ResourceTableColumn.NewPath];
 				// The new-path list stays empty when its cell is blank.
 				if (New != string.Empty) {
-					string[] NewArry=New.Split ('|');
-					for (int i = 0; i < NewArry.Length; i++) {
-						tmpData.ListNewPath.Add (NewArry[i]);
+					string[] NewArray=New.Split ('|');
+					for (int i = 0; i < NewArray.Length; i++) {
+						tmpData.ListNewPath.Add (NewArray[i]);
 					}
 				}
 				ListData.Add(tmpData);
@@ -66,10 +66,10 @@ public class IReadHeroMove : IRead {
 	/// Returns the first entry for the direction, or null; this is a separate method that hides
 	/// nothing from IRead, since its parameter type differs.
 	/// </summary>
-	public MoveAnimation GetData(MoveDirecion direcion) {
+	public MoveAnimation GetData(MoveDirecion direction) {
 		for (int i = 0; i < this.ListData.Count; i++) {
 			MoveAnimation org =this.ListData[i];
-			if(org.Direcion == direcion)
+			if(org.Direcion == direction)
 			{
 				return org;
 

@@ -38,17 +38,17 @@ public class IReadNpc : IRead {
 				tmpData.Speaker = itmStr [(int)ResourceTableColumn.Speaker];
 				string Old = itmStr [(int)ResourceTableColumn.OldPath];
 				// An empty old-path cell gives a single empty-string path.
-				string[] OldArry=Old.Split ('|');
-				for (int i = 0; i < OldArry.Length; i++) {
-					tmpData.ListOldPath.Add (OldArry[i]);
+				string[] OldArray=Old.Split ('|');
+				for (int i = 0; i < OldArray.Length; i++) {
+					tmpData.ListOldPath.Add (OldArray[i]);
 
 				}
 				string New = itmStr [(int)ResourceTableColumn.NewPath];
 				// A blank new-path cell adds nothing.
 				if (New != string.Empty) {
-					string[] NewArry=New.Split ('|');
-					for (int i = 0; i < NewArry.Length; i++) {
-						tmpData.ListNewPath.Add (NewArry[i]);
+					string[] NewArray=New.Split ('|');
+					for (int i = 0; i < NewArray.Length; i++) {
+						tmpData.ListNewPath.Add (NewArray[i]);
 					}
 				}
 				ListData.Add(tmpData);

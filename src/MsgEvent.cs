@@ -10,7 +10,7 @@ public class MsgEvent {
 	public static  string MsgMessage="MsgMessage";//消息添加
 	public static  string MsgClosedFlyPanel="MsgClosedFlyPanel";//人物飞出
 	public static  string MsgShowTool="MsgShowTool";//工具是否出现
-	public static  string MsgRefalshShop="MsgRefalshShop";//商店刷新
+	public static  string MsgReflashShop="MsgRefalshShop";//商店刷新
 	public static  string MsgReflashHUD="MsgReflashHUD";//HUD血条更改
 	public static  string MsgReflashSaveLoad="MsgReflashSaveLoad";//存储器载入
 	public static  string MsgTipsShow="MsgTipsShow";//大提示

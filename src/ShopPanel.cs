@@ -13,12 +13,12 @@ public class ShopPanel : MonoBehaviour
     // Use this for initialization
     void Start()
     {
-        JalvaTia.NotificationDelegateCenter.DefaultCenter.addEventListener(MsgEvent.MsgRefalshShop, doEventReflashShop);
+        JalvaTia.NotificationDelegateCenter.DefaultCenter.addEventListener(MsgEvent.MsgReflashShop, doEventReflashShop);
     }
 
     void OnDestroy()
     {
-        JalvaTia.NotificationDelegateCenter.DefaultCenter.removeEventListener(MsgEvent.MsgRefalshShop, doEventReflashShop);
+        JalvaTia.NotificationDelegateCenter.DefaultCenter.removeEventListener(MsgEvent.MsgReflashShop, doEventReflashShop);
     }
 
     private void doEventReflashShop(JalvaTia.Notification notification)

@@ -56,6 +56,6 @@ public class UShopItem : MonoBehaviour
             GlobalManager.DefaultCenter.ChangeDefense(_item.ItemValue);
 
         GlobalManager.DefaultCenter.AddShopCount();
-        JalvaTia.NotificationDelegateCenter.DefaultCenter.dispatchEvent(MsgEvent.MsgRefalshShop);
+        JalvaTia.NotificationDelegateCenter.DefaultCenter.dispatchEvent(MsgEvent.MsgReflashShop);
     }
 }

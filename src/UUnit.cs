@@ -33,7 +33,7 @@ public class UUnit : MonoBehaviour
         sortingGroup.sortingOrder = row * 10;
     }
 
-    public void DestoryUUnit(bool SaveToMap = true)
+    public void DestroyUUnit(bool SaveToMap = true)
     {
         // By default the unit's state is written back to the map before the object is destroyed.
         if (SaveToMap)
@@ -110,7 +110,7 @@ public class UUnit : MonoBehaviour
         spriteRenderer.transform.localPosition = Vector3.zero;
     }
 
-    public void SetHightWall()
+    public void SetHighWall()
     {
         // Restores the tall sprite only if SetLowWall had swapped it in.
         if (spriteRenderer.sprite == LoweWall)

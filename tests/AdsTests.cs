@@ -28,7 +28,7 @@ public class AdsTests
         var ads = AdsMediation.Instance;
         var interstitial = Program.Find("AdmobInterstitial").GetComponent<AdmobInterstitial>();
         Assert.True(interstitial.IsAdReady());
-        ads.RequestInterstital();                                       // a ready ad is kept, not loaded again
+        ads.RequestInterstitial();                                       // a ready ad is kept, not loaded again
         Assert.Single(play.Log, l => l.StartsWith("AdmobInterstitial OnAdLoaded"));
         Assert.False(ads.IsInterstitialReady());
         play.Run("wait 30.1");

@@ -223,21 +223,21 @@ public class WalkTests
         int harm = -1;
         IEnemy E(int hp, int atk, int def, int first = 0) => new IEnemy { hp = hp, attack = atk, defense = def, first = first, toolsDoubleHarm = Tools.none };
 
-        Assert.False(g.FightReuslt(E(10, 50, 30), ref harm));
-        Assert.True(g.FightReuslt(E(1000, 10, 0), ref harm));
+        Assert.False(g.FightResult(E(10, 50, 30), ref harm));
+        Assert.True(g.FightResult(E(1000, 10, 0), ref harm));
         Assert.Equal(0, harm);
-        Assert.True(g.FightReuslt(E(100, 30, 0), ref harm));
+        Assert.True(g.FightResult(E(100, 30, 0), ref harm));
         Assert.Equal(60, harm);
-        Assert.False(g.FightReuslt(E(200, 30, 0), ref harm));
-        Assert.True(g.FightReuslt(E(100, 30, 0, 1), ref harm));
+        Assert.False(g.FightResult(E(200, 30, 0), ref harm));
+        Assert.True(g.FightResult(E(100, 30, 0, 1), ref harm));
         Assert.Equal(80, harm);
-        Assert.False(g.FightReuslt(E(200, 30, 0, 1), ref harm));
+        Assert.False(g.FightResult(E(200, 30, 0, 1), ref harm));
 
         var holy = E(120, 30, 20);
         holy.toolsDoubleHarm = Tools.holy_bottle;
-        Assert.False(g.FightReuslt(holy, ref harm));
+        Assert.False(g.FightResult(holy, ref harm));
         d.GetTools(Tools.holy_bottle, 1);
-        Assert.True(g.FightReuslt(holy, ref harm));
+        Assert.True(g.FightResult(holy, ref harm));
         Assert.Equal(40, harm);
 
         Assert.Equal(3, g.GetUpInt(3f));

@@ -232,7 +232,7 @@ namespace JalvaTia
         /// <param name="time">改变速率值的时间</param>
         /// <param name="volume">音量</param>
         /// <param name="isLoop"></param>
-        public int PlayMusicAndPicthChange(string audioName, float pitchBeg, float pitchEnd, float time, float volume = BGMVolume,bool isLoop = false)
+        public int PlayMusicAndPitchChange(string audioName, float pitchBeg, float pitchEnd, float time, float volume = BGMVolume,bool isLoop = false)
         {
             int channel = -1;
 
@@ -242,7 +242,7 @@ namespace JalvaTia
                 Debug.Log(audioName + "'s audio Clip is not loaded!");
                 return channel;
             }
-            channel = AudioPlayer.SharedInstance.PlayMusicAndPicthChange(res.audioClip, res.curChannel, pitchBeg, pitchEnd, time, volume,isLoop);
+            channel = AudioPlayer.SharedInstance.PlayMusicAndPitchChange(res.audioClip, res.curChannel, pitchBeg, pitchEnd, time, volume,isLoop);
             if (channel >= 0)
             {
                 res.lastChannel = channel;
@@ -323,8 +323,8 @@ namespace JalvaTia
         /// 播放音效
         /// </summary>
         /// <param name="audioName"></param>
-        /// <param name="pitchbeg">起始速率值</param>
-        /// <param name="pitchend">结束速率值</param>
+        /// <param name="pitchBeg">起始速率值</param>
+        /// <param name="pitchEnd">结束速率值</param>
         /// <param name="time">改变速度值的时间</param>
         /// <param name="volume">音量</param>
         /// <returns>未播放返回负数</returns>
@@ -394,7 +394,7 @@ namespace JalvaTia
         #region 播放控制
 
         /// <summary>
-        /// disponse the audio.
+        /// dispose the audio.
         /// </summary>
         public void Dispose()
         {

@@ -64,7 +64,7 @@ namespace JalvaTia
             return Play(musicChannels, musicMute, clip, channel, isLoop, 1f, volume);
         }
 
-        public int PlayMusicAndPicthChange(AudioClip clip, int channel, float pitchBeg, float pitchEnd, float time, float volume, bool isLoop)
+        public int PlayMusicAndPitchChange(AudioClip clip, int channel, float pitchBeg, float pitchEnd, float time, float volume, bool isLoop)
         {
             int result = Play(musicChannels, musicMute, clip, channel, isLoop, pitchBeg, volume);
             AddChange(musicChannels, result, true, pitchBeg, pitchEnd, time);

@@ -7,10 +7,10 @@ namespace JalvaTia
     {
         public string MsgName;
         public OnNotificationDelegate Listener;
-        public NotificationData(string Msg, OnNotificationDelegate listerner)
+        public NotificationData(string Msg, OnNotificationDelegate listener)
         {
             MsgName = Msg;
-            Listener = listerner;
+            Listener = listener;
         }
     }
   

@@ -106,10 +106,10 @@ public class AdsMediation : MonoBehaviour, IAdsApater
     /// <summary>
     /// Ring index. With count 3 it steps 0, 1, 2, 0.
     /// </summary>
-    private void VariableAddSelf(ref int varD, int count)
+    private void VariableAddSelf(ref int index, int count)
     {
-        varD++;
-        if (varD >= count) varD = 0;
+        index++;
+        if (index >= count) index = 0;
     }
 
 

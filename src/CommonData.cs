@@ -592,8 +592,8 @@ public class UHero : MonoBehaviour
             return;
         // GetPath writes into the field old, which decides the sprite source and whether the
         // old-style scale is applied.
-        List<string> aas = move.GetPath(ref old);
-        string src = aas[0];
+        List<string> ListFrame = move.GetPath(ref old);
+        string src = ListFrame[0];
 
 
 

@@ -8,8 +8,8 @@ using System.IO;
 public class DataEncryption
 {
     public static string SecretKey = "YOUR_SECRET_KEY_PLACEHOLDER";
-    public static int SecretKeyDigtal = 256;
-    private static byte[] _key1 = new byte[] { 0x00, 0x00, 0x00, 0x00, 0x00, 0x00, 0x00, 0x00, 0x00, 0x00, 0x00, 0x00, 0x00, 0x00, 0x00, 0x00 };
+    public static int SecretKeySize = 256;
+    private static byte[] _iv = new byte[] { 0x00, 0x00, 0x00, 0x00, 0x00, 0x00, 0x00, 0x00, 0x00, 0x00, 0x00, 0x00, 0x00, 0x00, 0x00, 0x00 };
     public static void Init(string secretKey)
     {
         SecretKey = secretKey;
@@ -47,7 +47,7 @@ public class DataEncryption
     public static string Decrypt(string toDecrypt)
     {
         byte[] keyArray = UTF8Encoding.UTF8.GetBytes(SecretKey);
-        byte[] toEncryptArray = Convert.FromBase64String(toDecrypt);
+        byte[] toDecryptArray = Convert.FromBase64String(toDecrypt);
 
         RijndaelManaged rDel = new RijndaelManaged();
         rDel.Key = keyArray;
@@ -55,7 +55,7 @@ public class DataEncryption
         rDel.Padding = PaddingMode.PKCS7;
 
         ICryptoTransform cTransform = rDel.CreateDecryptor();
-        byte[] resultArray = cTransform.TransformFinalBlock(toEncryptArray, 0, toEncryptArray.Length);
+        byte[] resultArray = cTransform.TransformFinalBlock(toDecryptArray, 0, toDecryptArray.Length);
         return UTF8Encoding.UTF8.GetString(resultArray);
     }
 
@@ -80,7 +80,7 @@ public class DataEncryption
         newStreamPlaceholder[newStreamPlaceholder.Length - 1] = Convert.ToByte(realBlockNeedToFill);
 
         aes.Key = Encoding.UTF8.GetBytes(strKey);
-        aes.IV = _key1;
+        aes.IV = _iv;
 
         MemoryStream _Memory = new MemoryStream();
         CryptoStream _Encrypt = new CryptoStream(_Memory, aes.CreateEncryptor(), CryptoStreamMode.Write);
@@ -116,7 +116,7 @@ public class DataEncryption
         newStreamPlaceholder[newStreamPlaceholder.Length - 1] = Convert.ToByte(realBlockNeedToFill);
 
         aes.Key = Encoding.UTF8.GetBytes(strKey);
-        aes.IV = _key1;
+        aes.IV = _iv;
 
         MemoryStream _Memory = new MemoryStream();
         CryptoStream _Encrypt = new CryptoStream(_Memory, aes.CreateEncryptor(),
@@ -140,7 +140,7 @@ public class DataEncryption
     {
         SymmetricAlgorithm aes = Rijndael.Create();
         aes.Key = Encoding.UTF8.GetBytes(strKey);
-        aes.IV = _key1;
+        aes.IV = _iv;
         aes.Padding = PaddingMode.None;
 
         byte[] fromEncrypt = new byte[cipherText.Length];
@@ -151,11 +151,11 @@ public class DataEncryption
         _Decrypt.Read(fromEncrypt, 0, fromEncrypt.Length);
 
         int realBlockFill = fromEncrypt.Length > 0 ? Convert.ToInt32(fromEncrypt[fromEncrypt.Length - 1]) : 0;
-        byte[] realEncrypt = new byte[Math.Max(0, fromEncrypt.Length - 1 - realBlockFill)];
-        Buffer.BlockCopy(fromEncrypt, 0, realEncrypt, 0, realEncrypt.Length);
+        byte[] plainBytes = new byte[Math.Max(0, fromEncrypt.Length - 1 - realBlockFill)];
+        Buffer.BlockCopy(fromEncrypt, 0, plainBytes, 0, plainBytes.Length);
         _Decrypt.Close();
         _Memory.Close();
-        return realEncrypt;
+        return plainBytes;
     }
 
 
@@ -167,7 +167,7 @@ public class DataEncryption
     public static string AESEncrypt(string plainText)
     {
         SymmetricAlgorithm aes = Rijndael.Create();
-        aes.KeySize = SecretKeyDigtal;
+        aes.KeySize = SecretKeySize;
         aes.Padding = PaddingMode.None;
         byte[] plainBytes = Encoding.UTF8.GetBytes(plainText);
 
@@ -185,7 +185,7 @@ public class DataEncryption
 
         aes.Key = Encoding.UTF8.GetBytes(SecretKey);
 
-        aes.IV = _key1;
+        aes.IV = _iv;
 
         MemoryStream _Memory = new MemoryStream();
         CryptoStream _Encrypt = new CryptoStream(_Memory, aes.CreateEncryptor(), CryptoStreamMode.Write);
@@ -206,10 +206,10 @@ public class DataEncryption
     {
         byte[] input = Convert.FromBase64String(cipher);
         SymmetricAlgorithm aes = Rijndael.Create();
-        aes.KeySize = SecretKeyDigtal;
+        aes.KeySize = SecretKeySize;
 
         aes.Key = Encoding.UTF8.GetBytes(SecretKey);
-        aes.IV = _key1;
+        aes.IV = _iv;
         aes.Padding = PaddingMode.None;
 
         byte[] fromEncrypt = new byte[input.Length];
@@ -220,12 +220,12 @@ public class DataEncryption
         _Decrypt.Read(fromEncrypt, 0, fromEncrypt.Length);
 
         int realBlockFill = Convert.ToInt32(fromEncrypt[fromEncrypt.Length - 1]);
-        byte[] realEncrypt = new byte[fromEncrypt.Length - 1 - realBlockFill];
-        Buffer.BlockCopy(fromEncrypt, 0, realEncrypt, 0, realEncrypt.Length);
+        byte[] plainBytes = new byte[fromEncrypt.Length - 1 - realBlockFill];
+        Buffer.BlockCopy(fromEncrypt, 0, plainBytes, 0, plainBytes.Length);
 
         _Decrypt.Close();
         _Memory.Close();
-        return Encoding.UTF8.GetString(realEncrypt);
+        return Encoding.UTF8.GetString(plainBytes);
     }
 	#endregion
 }

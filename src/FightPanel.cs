@@ -122,8 +122,8 @@ using TMPro;
             if(enemy.toolsDoubleHarm != Tools.none)
             {
                 // -1000 is the value HasTools returns when the tool is absent.
-                int key = GlobalManager.DefaultCenter.HasTools(enemy.toolsDoubleHarm);
-                if(key != -1000)
+                int toolCount = GlobalManager.DefaultCenter.HasTools(enemy.toolsDoubleHarm);
+                if(toolCount != -1000)
                 {
                     DoubleAttack = 2;
                 }

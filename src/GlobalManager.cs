@@ -179,7 +179,7 @@ public class GlobalManager : MonoBehaviour
         CopyFileFromDirectory(AutoSavePath, path);
 
         Debug.Log("SaveGame " + index + " 保存成功");
-        SaveInPrefabs(index, 1);
+        SaveInPlayerPrefs(index, 1);
         NotificationDelegateCenter.DefaultCenter.dispatchEvent(MsgEvent.MsgReflashSaveLoad);
     }
     public void DeleteGame(int index)
@@ -187,7 +187,7 @@ public class GlobalManager : MonoBehaviour
         string path = SaveDirectory + "/" + index.ToString();
         Debug.Log("DeleteGame directory:" + path);
         DeleteFile(path, true);
-        SaveInPrefabs(index, 0);
+        SaveInPlayerPrefs(index, 0);
         NotificationDelegateCenter.DefaultCenter.dispatchEvent(MsgEvent.MsgReflashSaveLoad);
     }
 
@@ -239,7 +239,7 @@ public class GlobalManager : MonoBehaviour
         changeSound(false);
     }
 
-    private void SaveInPrefabs(int index, int value)
+    private void SaveInPlayerPrefs(int index, int value)
     {
         // Indices past the slot list are ignored, so the stored string never grows beyond
         // MaxSaveCount digits.
@@ -518,10 +518,10 @@ public class GlobalManager : MonoBehaviour
         DeleteFile(DirectoryB);
 
         // Only top-level files are copied; subfolders are ignored.
-        string[] directories = Directory.GetFiles(DirectoryA);
-        for (int i = 0; i < directories.Length; i++)
+        string[] files = Directory.GetFiles(DirectoryA);
+        for (int i = 0; i < files.Length; i++)
         {
-            string path = directories[i];
+            string path = files[i];
             Debug.Log("Path " + path);
             string str = "/" + Path.GetFileName(path);
             str = DirectoryB + str;
@@ -537,10 +537,10 @@ public class GlobalManager : MonoBehaviour
         }
 
         // Only files are deleted, so Directory.Delete fails if the folder still holds subfolders.
-        string[] directories = Directory.GetFiles((DirectoryPath));
-        for (int i = 0; i < directories.Length; i++)
+        string[] files = Directory.GetFiles((DirectoryPath));
+        for (int i = 0; i < files.Length; i++)
         {
-            string path = directories[i];
+            string path = files[i];
             Debug.Log("Path " + path);
             File.Delete(path);
         }
@@ -582,8 +582,8 @@ public class GlobalManager : MonoBehaviour
     //生成角色
     public UUnit GetUUnit(string ElementName)
     {
-        GameObject instance = Instantiate(PrefabUnit);
-        UUnit uUnit = instance.GetComponent<UUnit>();
+        GameObject unitObject = Instantiate(PrefabUnit);
+        UUnit uUnit = unitObject.GetComponent<UUnit>();
 
         IData data = GetDataWithElementName(ElementName);
         if (data != null)

@@ -70,7 +70,7 @@ public class IGameManager : MonoBehaviour {
 
     private List<UUnit> ListEnemy = new List<UUnit>();
 
-    private int TestMapIndex = 0;
+    private int CurrentMapIndex = 0;
 
 
 
@@ -159,8 +159,8 @@ public class IGameManager : MonoBehaviour {
 
 
         float gridSize = GlobalManager.DefaultCenter.GridSize;
-        float Time = GlobalManager.DefaultCenter.MoveTime;
-        uHero.MovePath(Direction,gridSize,Time,AfterMover);    
+        float moveTime = GlobalManager.DefaultCenter.MoveTime;
+        uHero.MovePath(Direction,gridSize,moveTime,AfterMover);    
     }
     /// <returns>不能移动 返回 false</returns>
     bool CheckMove(MoveDirecion moveDirecion,CallBackFunction callBackFunction)
@@ -402,14 +402,14 @@ public class IGameManager : MonoBehaviour {
         // the callback releases it.
         flag_Moving = true;
         NextMap(()=>{flag_Moving = false;});
-        GlobalManager.DefaultCenter.ReachLayer(TestMapIndex);
+        GlobalManager.DefaultCenter.ReachLayer(CurrentMapIndex);
     }
     void StairDown()
     {
         flag_Moving = true;
         LastMap(()=>{flag_Moving = false;});
         
-        GlobalManager.DefaultCenter.ReachLayer(TestMapIndex);
+        GlobalManager.DefaultCenter.ReachLayer(CurrentMapIndex);
     }
     void StairUnknown(UUnit unit)
     {
@@ -417,7 +417,7 @@ public class IGameManager : MonoBehaviour {
         Debug.Log("StairUpDown  " + elementData.element);
         int layer = elementData.Layer;
         goMap(layer);
-        GlobalManager.DefaultCenter.ReachLayer(TestMapIndex);        
+        GlobalManager.DefaultCenter.ReachLayer(CurrentMapIndex);        
     }
 
 
@@ -868,8 +868,8 @@ public class IGameManager : MonoBehaviour {
                 {
                     // The maze destination is stored as a negative TargetIndex so that the
                     // cell-target branch above is skipped.
-                    int resolve = -action.TargetIndex;
-                    MazeFlyBack(resolve);
+                    int mazeIndex = -action.TargetIndex;
+                    MazeFlyBack(mazeIndex);
                 }
                 if (MsgTmp == "resolvemaze")
                 {
@@ -1064,7 +1064,7 @@ public class IGameManager : MonoBehaviour {
             SaveHeroAndLayer();
             GlobalManager.DefaultCenter.CompleteEvent(SpecialID);
             
-            GlobalManager.DefaultCenter.SaveMapData(TestMapIndex,_MapData);
+            GlobalManager.DefaultCenter.SaveMapData(CurrentMapIndex,_MapData);
 
             return;
         }
@@ -1524,7 +1524,7 @@ public class IGameManager : MonoBehaviour {
     {
         string ConfigurePath = FloorConfigurePath;
         // Floor configs must exist for indices 0 to 50, or the load throws. Floor index
-        // TestMapIndex selects one of them.
+        // CurrentMapIndex selects one of them.
         for (int i =0; i <= 50; i++)
         {
             string readPath = ConfigurePath + i.ToString();
@@ -1569,51 +1569,51 @@ public class IGameManager : MonoBehaviour {
 
     public void StartGame()
     {
-        TestMapIndex = GlobalManager.DefaultCenter.GetLayer();
-        SpawnMap(readSrcMap.ListMap[TestMapIndex],StairType.UpStair,true);    
+        CurrentMapIndex = GlobalManager.DefaultCenter.GetLayer();
+        SpawnMap(readSrcMap.ListMap[CurrentMapIndex],StairType.UpStair,true);    
         NotificationDelegateCenter.DefaultCenter.dispatchEvent(MsgEvent.MsgReflashHUD);
     }
 
     IEnumerator TestSpawnMap()
     {
         yield return new WaitForSeconds(0.1f);
-        TestMapIndex = GlobalManager.DefaultCenter.GetLayer();
-        SpawnMap(readSrcMap.ListMap[TestMapIndex],StairType.UpStair,true);    
+        CurrentMapIndex = GlobalManager.DefaultCenter.GetLayer();
+        SpawnMap(readSrcMap.ListMap[CurrentMapIndex],StairType.UpStair,true);    
     }
     public void NextMap(CallBackFunction callBackFunction)
     {
-        TestMapIndex ++ ;
+        CurrentMapIndex ++ ;
         // Floor numbers wrap, so going up from the last floor returns to floor 0.
-        TestMapIndex %=readSrcMap.ListMap.Count;
-        SpawnMap(readSrcMap.ListMap[TestMapIndex],StairType.UpStair,false,callBackFunction);
+        CurrentMapIndex %=readSrcMap.ListMap.Count;
+        SpawnMap(readSrcMap.ListMap[CurrentMapIndex],StairType.UpStair,false,callBackFunction);
     }
 
     public void LastMap(CallBackFunction callBackFunction)
     {
-        TestMapIndex--;
-        if (TestMapIndex < 0)
+        CurrentMapIndex--;
+        if (CurrentMapIndex < 0)
         {
-            TestMapIndex = readSrcMap.ListMap.Count - 1;
+            CurrentMapIndex = readSrcMap.ListMap.Count - 1;
         }
-        SpawnMap(readSrcMap.ListMap[TestMapIndex],StairType.DownStair,false,callBackFunction);
+        SpawnMap(readSrcMap.ListMap[CurrentMapIndex],StairType.DownStair,false,callBackFunction);
     }
 
 	public void gotMap()
 	{
-		TestMapIndex = TextMapLayer.text.ToInt();
-		TestMapIndex%=readSrcMap.ListMap.Count;
-		if (TestMapIndex < 0)
-			TestMapIndex += readSrcMap.ListMap.Count;
-		SpawnMap(readSrcMap.ListMap[TestMapIndex],StairType.UpStair,false);    
+		CurrentMapIndex = TextMapLayer.text.ToInt();
+		CurrentMapIndex%=readSrcMap.ListMap.Count;
+		if (CurrentMapIndex < 0)
+			CurrentMapIndex += readSrcMap.ListMap.Count;
+		SpawnMap(readSrcMap.ListMap[CurrentMapIndex],StairType.UpStair,false);    
 	}
     public void goMap(int layer,bool load = false,CallBackFunction callBackFunction = null)
     {
         // Going to the current floor does nothing and never calls the callback.
-        if (TestMapIndex == layer)
+        if (CurrentMapIndex == layer)
             return;
         
         StairType stairType;
-        if (TestMapIndex > layer)             
+        if (CurrentMapIndex > layer)             
         {
             stairType = StairType.DownStair;
         }
@@ -1623,14 +1623,14 @@ public class IGameManager : MonoBehaviour {
         }
         
                 
-        TestMapIndex = layer;
-        TestMapIndex%=readSrcMap.ListMap.Count;
-        SpawnMap(readSrcMap.ListMap[TestMapIndex],stairType,load,callBackFunction);
+        CurrentMapIndex = layer;
+        CurrentMapIndex%=readSrcMap.ListMap.Count;
+        SpawnMap(readSrcMap.ListMap[CurrentMapIndex],stairType,load,callBackFunction);
     }
 
     public int GetMapLayer()
     {
-        return TestMapIndex;
+        return CurrentMapIndex;
     }
 
     SMapData GetMapData(int Layer)
@@ -1642,8 +1642,8 @@ public class IGameManager : MonoBehaviour {
     {   
         // Everything below runs behind the dark transition, so the old units are never seen being
         // replaced.
-        TextMapLayer.text = TestMapIndex.ToString();
-        DarkLayer(Load,TestMapIndex,()=>
+        TextMapLayer.text = CurrentMapIndex.ToString();
+        DarkLayer(Load,CurrentMapIndex,()=>
         {
             _MapData = MapData;        
 
@@ -1651,7 +1651,7 @@ public class IGameManager : MonoBehaviour {
             CleanMap();
                 
             
-            MapFloor tmpFloor = ListMapFloor[TestMapIndex];
+            MapFloor tmpFloor = ListMapFloor[CurrentMapIndex];
             for (int i =0; i < ListFloorInMap.Count; i++)
             {   
                 SpriteRenderer spriteRenderer = ListFloorInMap[i];
@@ -1707,7 +1707,7 @@ public class IGameManager : MonoBehaviour {
                 Vector3 destPos = GetPos(stairRow,stairCol);
                 uHero.transform.localPosition = destPos;
                 uHero.SetRowCol(stairRow,stairCol);
-                GlobalManager.DefaultCenter.SetLayer(TestMapIndex);
+                GlobalManager.DefaultCenter.SetLayer(CurrentMapIndex);
                 GlobalManager.DefaultCenter.SetRowCol(stairRow,stairCol);
             }
             else
@@ -1811,7 +1811,7 @@ public class IGameManager : MonoBehaviour {
 
     public void SaveHeroAndLayer()
     {
-        GlobalManager.DefaultCenter.SetLayer(TestMapIndex);
+        GlobalManager.DefaultCenter.SetLayer(CurrentMapIndex);
         GlobalManager.DefaultCenter.SetRowCol(uHero.row,uHero.col);        
         GlobalManager.DefaultCenter.SetDirection(uHero.HeroDirection);            
     }
@@ -1820,7 +1820,7 @@ public class IGameManager : MonoBehaviour {
     {
         int index = ConvertRowColToSrcMap(uUnit.row,uUnit.col);        
         _MapData.mapData[index] = uUnit.iData.elementData; 
-        GlobalManager.DefaultCenter.SaveMapData(TestMapIndex,_MapData);
+        GlobalManager.DefaultCenter.SaveMapData(CurrentMapIndex,_MapData);
     }
 
     void CleanMap()
@@ -2006,18 +2006,18 @@ public class IGameManager : MonoBehaviour {
     {   
         // This multiplier becomes 2 only when the hero holds the tool this enemy is weak to.
         // HasTools reports -1000 when the tool is absent.
-        int First = 1;
+        int attackMultiplier = 1;
         if (enemy.toolsDoubleHarm != Tools.none)
         {
             int count = GlobalManager.DefaultCenter.HasTools(enemy.toolsDoubleHarm);            
             if (count != -1000)
             {
-                First = 2;
+                attackMultiplier = 2;
             }
         }
         
         int heroHp = GlobalManager.DefaultCenter.GetHeroHp();
-        int HeroHarm = GlobalManager.DefaultCenter.GetAttack()*First - enemy.defense;
+        int HeroHarm = GlobalManager.DefaultCenter.GetAttack()*attackMultiplier - enemy.defense;
         
         /*破防*/
         int EnemyHarm = enemy.attack - GlobalManager.DefaultCenter.GetDefense();
@@ -2164,9 +2164,9 @@ public class IGameManager : MonoBehaviour {
         }
         if (toolID == Tools.swing)
         {
-            UUnit upUnit = GetSymmetryUnit();
+            UUnit symmetryUnit = GetSymmetryUnit();
             bool flagSpawn = false;
-            if (upUnit != null)
+            if (symmetryUnit != null)
             {                
                 /*不为空*/                
                 ShowMessage(CanUseMessage);

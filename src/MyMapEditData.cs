@@ -173,12 +173,12 @@ public class DialogData
     /// <summary>
     /// Skips null fields but still logs empty strings.
     /// </summary>
-    private void DumpWithNull(string six, string o)
+    private void DumpWithNull(string label, string value)
     {
         
-        if (o != null)
+        if (value != null)
         {
-            Debug.Log(six + ": " + o);
+            Debug.Log(label + ": " + value);
         }
     }
 }
@@ -445,11 +445,11 @@ public class ElementData
         }
     }
 
-    private void DumpWithNull(string six, string o)
+    private void DumpWithNull(string label, string value)
     {
-        if (o != null)
+        if (value != null)
         {
-            Debug.Log(six + ":" + o);
+            Debug.Log(label + ":" + value);
         }
     }
 }

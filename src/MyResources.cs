@@ -27,12 +27,12 @@ public class SUnitData
     /// </summary>
     public void Dump()
     {
-        string iss = string.Empty;
+        string idsText = string.Empty;
         for (int i = 0; i < ids.Count; i++)
         {
-            iss = iss + ids[i].ToString()+",";
+            idsText = idsText + ids[i].ToString()+",";
         }
-        Debug.Log("ids: " +iss +"  name"+name+ "type:" + type);
+        Debug.Log("ids: " +idsText +"  name"+name+ "type:" + type);
         property.Dump();
     }
 }

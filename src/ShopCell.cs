@@ -13,7 +13,7 @@ public class ShopCell : MonoBehaviour
 
     private string goodsID;
     private ShopConfigure configure;
-    private ShopGoodsView GoodType;
+    private ShopGoodsView goodsView;
     Hashtable hashtable = new Hashtable();
 
     // Use this for initialization
@@ -31,14 +31,14 @@ public class ShopCell : MonoBehaviour
     {
         goodsID = GoodsID;
         configure = RMBShopManager.DefaultCenter.GetShopConfigure(GoodsID);
-        GoodType = RMBShopManager.DefaultCenter.GetShopGoodsViewConfigure(configure.GoodsType);
+        goodsView = RMBShopManager.DefaultCenter.GetShopGoodsViewConfigure(configure.GoodsType);
 
         TextCount.text = "X" + configure.Count.ToString();
         Price.text = configure.DiamondPrice.ToString();
 
-        GoodsIcon.sprite = GoodType.GoodsIcon;
-        Debug.Log("GoodsIcon:" + GoodType.GoodsIcon.name);
-        GoodsName.text = GoodType.GoodsName;
+        GoodsIcon.sprite = goodsView.GoodsIcon;
+        Debug.Log("GoodsIcon:" + goodsView.GoodsIcon.name);
+        GoodsName.text = goodsView.GoodsName;
     }
 
     private void BuyItem()

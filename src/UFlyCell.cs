@@ -14,14 +14,14 @@ public class UFlyCell : MonoBehaviour
     public Sprite YesSprite;
     public Sprite InSprite;
 
-    private Image BtnSprite;
+    private Image BtnImage;
 
     public int Layer;
 
     private void Awake()
     {
         // Needs an Image on the same object; sprite changes go through it.
-        BtnSprite = this.GetComponent<Image>();
+        BtnImage = this.GetComponent<Image>();
     }
 
     // Use this for initialization
@@ -42,15 +42,15 @@ public class UFlyCell : MonoBehaviour
 
         if (flag)
         {
-            BtnSprite.sprite = YesSprite;
+            BtnImage.sprite = YesSprite;
         }
         else {
-            BtnSprite.sprite = NotSprite;
+            BtnImage.sprite = NotSprite;
         }
     }
 
     public void StayIn() { 
-        BtnSprite.sprite = InSprite;
+        BtnImage.sprite = InSprite;
     }
 
     public void OnClickGoLayer()

@@ -60,7 +60,7 @@ public class UFlyPanel : MonoBehaviour
         {
             return;
         }
-        int LayerMax = IGameManager.DefaultCenter.GetMapLayer();
+        int currentLayer = IGameManager.DefaultCenter.GetMapLayer();
 
         for (int i = 0; i < ListFlyCell.Count; i++)
         {
@@ -76,7 +76,7 @@ public class UFlyPanel : MonoBehaviour
 
             // Runs after SetWork so the current floor's sprite wins over the reached or unreached
             // sprite.
-            if (cell.Layer == LayerMax) {
+            if (cell.Layer == currentLayer) {
                 cell.StayIn();
             }
         }

@@ -126,7 +126,7 @@ public class AdmobRewardedVideo : AdsBase
 	public void OnAdClose(object sender, EventArgs args)
 	{
 		if(videoCallBack != null)
-			videoCallBack(curReward.Amount > 0 ? true:false, curReward.Type, (float)curReward.Amount);
+			videoCallBack(curReward.Amount > 0, curReward.Type, (float)curReward.Amount);
 
 		RetryRequest();
 

@@ -59,9 +59,7 @@ public class AiBeiChannelConfig : ChannelConfigBase
 
 	public override string getProductByJson(string productId, string productName, string money, string virtualCurrencyAmount)
 	{
-		string productJson = JsonUtility.ToJson(new AiBeiProduct() { PRODUCT_ID = productId, PRODUCT_NAME= productName,MONEY= money, VirtualCurrencyAmount= virtualCurrencyAmount });
-
-        return productJson;
+		return JsonUtility.ToJson(new AiBeiProduct() { PRODUCT_ID = productId, PRODUCT_NAME= productName,MONEY= money, VirtualCurrencyAmount= virtualCurrencyAmount });
     }
 
     public override ProductBase getProductById(string productId)

@@ -28,7 +28,6 @@ public class BagGoodCell : MonoBehaviour
     {
         _data = data;
         IGoods goods = (IGoods)GlobalManager.DefaultCenter.GetDataWithElementName(_data.ID.ToString(), true);
-        int Count = GlobalManager.DefaultCenter.HasTools(_data.ID);
         ToolImage.sprite = GlobalManager.DefaultCenter.GetFirstSpriteWithIData(goods);
         ToolImage.color = Color.white;
     }

@@ -374,8 +374,8 @@ public class SData
     public void MagicLevelUp()
     {
         Debug.Log("!!!!!!! MagicLevelUp !!!!!");
-        HeroAttack = (int)((float)HeroAttack * 1.03f);
-        HeroDefense = (int)((float)HeroDefense * 1.03f);
+        HeroAttack = (int)(HeroAttack * 1.03f);
+        HeroDefense = (int)(HeroDefense * 1.03f);
         Save();
         ReflashHUD();
     }

@@ -146,7 +146,7 @@ public class DataEncryption
         byte[] fromEncrypt = new byte[cipherText.Length];
 
         //读取密文  
-        MemoryStream _Memory = new MemoryStream((byte[])cipherText);
+        MemoryStream _Memory = new MemoryStream(cipherText);
         CryptoStream _Decrypt = new CryptoStream(_Memory, aes.CreateDecryptor(), CryptoStreamMode.Read);
         _Decrypt.Read(fromEncrypt, 0, fromEncrypt.Length);
 
@@ -215,7 +215,7 @@ public class DataEncryption
         byte[] fromEncrypt = new byte[input.Length];
 
         //读取密文  
-        MemoryStream _Memory = new MemoryStream((byte[])input);
+        MemoryStream _Memory = new MemoryStream(input);
         CryptoStream _Decrypt = new CryptoStream(_Memory, aes.CreateDecryptor(), CryptoStreamMode.Read);
         _Decrypt.Read(fromEncrypt, 0, fromEncrypt.Length);
 

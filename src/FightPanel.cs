@@ -48,9 +48,8 @@ using TMPro;
             _unit = unit;
 			_fightCallBack = fightCallBack;
 			_callBackFunction = callBackFunction;
-			IData iData = unit.iData;
 			// The unit's data must be an IEnemy, otherwise the cast throws.
-			enemy = (IEnemy)iData;
+			enemy = (IEnemy)unit.iData;
             if (enemy.thumbnail == null || enemy.thumbnail == string.Empty)
             {
                 ImageEnemy.sprite = enemy.GetSprite();

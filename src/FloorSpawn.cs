@@ -45,8 +45,7 @@ public class FloorSpawn : MonoBehaviour
 
     Vector3 GetPos(int row, int col)
     {
-        Vector3 pos = new Vector3(MapStartX + col * GridSize, MapStartY - row * GridSize, 0);
-        return pos;
+        return new Vector3(MapStartX + col * GridSize, MapStartY - row * GridSize, 0);
     }
 
     public void Spawn()

@@ -112,8 +112,7 @@ public class GlobalManager : MonoBehaviour
         // auto folder for a new game.
         NewSaveData();
         //切换地图文件的储存位置
-        string path = CurrentSaveData.saveDirectory;
-        readSrcMap.LoadData(path);
+        readSrcMap.LoadData(CurrentSaveData.saveDirectory);
         IGameManager.DefaultCenter.StartGame();
         AutoSave();
         // The autosave coroutine is started once and keeps running across later new games and
@@ -141,8 +140,7 @@ public class GlobalManager : MonoBehaviour
             return;
         }
         //切换地图文件的储存位置
-        string path = CurrentSaveData.saveDirectory;
-        readSrcMap.LoadData(path);
+        readSrcMap.LoadData(CurrentSaveData.saveDirectory);
         IGameManager.DefaultCenter.StartGame();
         NotificationDelegateCenter.DefaultCenter.dispatchEvent(MsgEvent.MsgStartGame);
         if (callBackFunction != null)
@@ -196,8 +194,7 @@ public class GlobalManager : MonoBehaviour
     {
         for (int i = 0; i < ReadParent.childCount; i++)
         {
-            Transform child = ReadParent.GetChild(i);
-            IRead iRead = child.GetComponent<IRead>();
+            IRead iRead = ReadParent.GetChild(i).GetComponent<IRead>();
             if (iRead)
             {
                 ListRead.Add(iRead);
@@ -458,8 +455,7 @@ public class GlobalManager : MonoBehaviour
         bool flag = false;
         for (int i = 0; i < ListWaitSaveData.Count; i++)
         {
-            SMapData s = ListWaitSaveData[i];
-            if (s.index == index)
+            if (ListWaitSaveData[i].index == index)
             {
                 flag = true;
                 ListWaitSaveData[i] = sMapData;
@@ -560,8 +556,7 @@ public class GlobalManager : MonoBehaviour
     {
         for (int i = 0; i < ListRead.Count; i++)
         {
-            IRead iRead = ListRead[i];
-            IData metaData = iRead.GetData(ElementName);
+            IData metaData = ListRead[i].GetData(ElementName);
             if (metaData != null)
             {
                 if (copy)
@@ -623,8 +618,7 @@ public class GlobalManager : MonoBehaviour
 
         // Assumes the old path list has at least one entry whenever the new one is empty.
         string id = "resource_" + data.ListOldPath[0];
-        Sprite s = readSrcUnit.GetSprite(id);
-        return s;
+        return readSrcUnit.GetSprite(id);
     }
 
     public Sprite GetSprite(string Path, bool old)
@@ -632,8 +626,7 @@ public class GlobalManager : MonoBehaviour
         if (old)
         {
             string id = "resource_" + Path;
-            Sprite s = readSrcUnit.GetSprite(id);
-            return s;
+            return readSrcUnit.GetSprite(id);
         }
         else
         {
@@ -645,8 +638,7 @@ public class GlobalManager : MonoBehaviour
     {
         for (int i = 0; i < ListBlockElement.Count; i++)
         {
-            ElementType type = ListBlockElement[i];
-            if (type == elementType)
+            if (ListBlockElement[i] == elementType)
             {
                 return true;
             }
@@ -661,8 +653,7 @@ public class GlobalManager : MonoBehaviour
     //获取事件
     public SpecialEventData GetSpecialEventData(int ID)
     {
-        bool flag = CanUseEvent(ID);
-        if (flag == false)
+        if (!CanUseEvent(ID))
         {
             return null;
         }
@@ -734,8 +725,7 @@ public class GlobalManager : MonoBehaviour
 
     public string GetSwordName()
     {
-        string sword = CurrentSaveData.sword;
-        IGoods goods = (IGoods)GetDataWithElementName(sword);
+        IGoods goods = (IGoods)GetDataWithElementName(CurrentSaveData.sword);
         if (goods != null)
         {
             return goods.GoodsName;
@@ -744,8 +734,7 @@ public class GlobalManager : MonoBehaviour
     }
     public string GetShieldName()
     {
-        string name = CurrentSaveData.shiled;
-        IGoods goods = (IGoods)GetDataWithElementName(name);
+        IGoods goods = (IGoods)GetDataWithElementName(CurrentSaveData.shiled);
         if (goods != null)
         {
             return goods.GoodsName;

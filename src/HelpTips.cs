@@ -17,7 +17,7 @@ public class HelpTips : MonoBehaviour
         for (int i = 0; i < ListHelp.Count; i++)
         {
             string str = ListHelp[i];
-            GameObject cell = Instantiate(PrefabsCell) as GameObject;
+            GameObject cell = Instantiate(PrefabsCell);
             cell.transform.SetParent(NoteParent);
             cell.transform.localScale = Vector3.one;
             cell.SetActive(true);

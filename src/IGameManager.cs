@@ -270,12 +270,8 @@ public class IGameManager : MonoBehaviour {
 
     void doEventMoveHero(Notification notification)
     {
-        Hashtable hashtable = notification.data;
-
         // The notification must carry a MoveDirecion under this key, or the cast throws.
-        MoveDirecion moveDirecion =(MoveDirecion) hashtable["MoveDirecion"];
-        
-        Direction = moveDirecion;
+        Direction = (MoveDirecion) notification.data["MoveDirecion"];
 
         MoveHero();        
     }
@@ -604,8 +600,7 @@ public class IGameManager : MonoBehaviour {
         if (col < 0 || row < 0 || col > MapCol || row> MapRow)
             return null;
 
-        UUnit unit = MatrixUnit[row,col];
-        return unit;
+        return MatrixUnit[row,col];
 
     }   
     List<UUnit> GetRoundUnit(int row,int col)
@@ -641,8 +636,7 @@ public class IGameManager : MonoBehaviour {
         // col reach index MapRow or MapCol.
         if (col < 0 || row < 0 || col > MapCol || row>MapRow)
             return null;
-        UUnit unit =MatrixUnit[row,col];
-        return unit;
+        return MatrixUnit[row,col];
     }
 
     /// <summary>
@@ -661,7 +655,7 @@ public class IGameManager : MonoBehaviour {
         skeletonMazeFlyBack.transform.localPosition = uHero.transform.localPosition;
         skeletonMazeFlyBack.gameObject.SetActive(true);
 
-        Spine.TrackEntry trackEntry = skeletonMazeFlyBack.AnimationState.SetAnimation(0, "play", false);
+        skeletonMazeFlyBack.AnimationState.SetAnimation(0, "play", false);
         Sequence sequence = DOTween.Sequence();
         sequence.AppendInterval(0.2f);  
         sequence.AppendCallback(()=>{
@@ -751,8 +745,6 @@ public class IGameManager : MonoBehaviour {
                 // another floor instead of this grid.
                 if (Msg.Contains("otherlayer"))
                 {   
-                    string wantLayerStr= StringExtention.RemoveString(Msg,new string[]{"otherlayer",});
-                    int wantLayer = wantLayerStr.ToInt();
                     doActionOtherLayer(action);
                     continue;
                 }
@@ -1413,7 +1405,6 @@ public class IGameManager : MonoBehaviour {
     /*重新抽出来 为了给激活后的死亡重新走程序*/
     void Kill(UUnit unit)
     {
-        ElementData data = unit.iData.elementData;
         IEnemy enemy=(IEnemy) unit.iData;
         
         unit.SetElementEmpty();
@@ -2057,8 +2048,7 @@ public class IGameManager : MonoBehaviour {
         {
             if (HeroHit <= EnemyHit + 1)
             {
-                // HeroHit is already an integer, so GetUpInt leaves it unchanged.
-                Harm = GetUpInt(HeroHit*1.0f) * EnemyHarm; 
+                Harm = HeroHit * EnemyHarm; 
                 return true;
             }
             return false;
@@ -2165,7 +2155,6 @@ public class IGameManager : MonoBehaviour {
         if (toolID == Tools.swing)
         {
             UUnit symmetryUnit = GetSymmetryUnit();
-            bool flagSpawn = false;
             if (symmetryUnit != null)
             {                
                 /*不为空*/                
@@ -2186,8 +2175,7 @@ public class IGameManager : MonoBehaviour {
         }   
         if (toolID == Tools.swing_down)
         {
-            bool flagStairSwing = IsSideStair();
-            if (flagStairSwing)
+            if (IsSideStair())
             {                       
                 LastMap(()=>{flag_Moving = false;});
             }
@@ -2199,8 +2187,7 @@ public class IGameManager : MonoBehaviour {
         }
         if (toolID == Tools.swing_up)
         {
-            bool flagStairSwing = IsSideStair();
-            if (flagStairSwing)
+            if (IsSideStair())
             {                                   
                 NextMap(()=>{flag_Moving = false;});
             }

@@ -77,7 +77,7 @@ public class IReadEnemy : IRead {
 				tmpData.thumbnail=itmStr [(int)ResourceTableColumn.thumbnail];
 				tmpData.Speaker=itmStr [(int)ResourceTableColumn.Speaker];
 				// The toolsDoubleHarm text must name a Tools value.
-				tmpData.toolsDoubleHarm=(Tools)StringHelper.ConvertToEnum<Tools>(itmStr [(int)ResourceTableColumn.toolsDoubleHarm]);
+				tmpData.toolsDoubleHarm=StringHelper.ConvertToEnum<Tools>(itmStr [(int)ResourceTableColumn.toolsDoubleHarm]);
 				ListData.Add(tmpData);
 				if (this.DumpFlag) {
 					tmpData.Dump();

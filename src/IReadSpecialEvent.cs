@@ -99,10 +99,9 @@ public class IReadSpecialEvent : MonoBehaviour {
 	private void ReadConfigure() {
 		for (int i = 0; i < ListPath.Count; i++) {
 			string path=ListPath[i];			
-			string finalPath = path;
 			
 			// A path with no TextAsset leaves st null, and reading st.text then throws.
-			TextAsset st = Resources.Load (finalPath) as TextAsset;				
+			TextAsset st = Resources.Load (path) as TextAsset;				
 			string text = st.text;
 
 			// The text is decrypted with the config key before the JSON is parsed.

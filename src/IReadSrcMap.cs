@@ -55,7 +55,6 @@ public class IReadSrcMap : MonoBehaviour {
 			if(data==null)
 				data= JsonUtility.FromJson<SMapData>(text);
 		}catch(Exception exc){
-			StackTrace ss =new StackTrace();
 			data= JsonUtility.FromJson<SMapData>(text);
 			Debug.Log ("LoadMap :"+FilePath +" Error!!!!!!!!!!!");
 		}

@@ -45,7 +45,7 @@ public class ShopData
     /// </summary>
     public bool isEmpty()
     {
-        return options.Count > 0 ? false : true;
+        return options.Count == 0;
     }
 
     /// <summary>

@@ -67,8 +67,7 @@ public class SMapData
       for (int i = 0; i < mapData.Count; i++)
       {
          Debug.Log("////////  " +i+" ////////");
-         ElementData o = mapData[i];
-         o.Dump();
+         mapData[i].Dump();
       }
    }
 }

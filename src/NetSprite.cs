@@ -27,8 +27,7 @@ public class NetSprite : MonoBehaviour {
 		// place.
 		if(string.IsNullOrEmpty(www.error))
 		{ 
-			var texture = www.texture;
-			m_Asset=texture;
+			m_Asset=www.texture;
 		}
 		www.Dispose();
 	}

@@ -17,11 +17,11 @@ public class PromotionPackage
 
     }
 
-    public PromotionPackage(string it, string n, int c)
+    public PromotionPackage(string item, string name, int count)
     {
-        this.item = it;
-        this.name = n;
-        this.count = c;
+        this.item = item;
+        this.name = name;
+        this.count = count;
     }
 }
 

@@ -59,10 +59,10 @@ public class UIBeginnerGift : MonoBehaviour
 
     private void UpdateGiftView()
     {
-        List<BeginnerGiftContent> l = BeginnerPackageData.ListBeginnerGifts;
-        for (int i = l.Count - 1; i >= 0; --i)
+        List<BeginnerGiftContent> gifts = BeginnerPackageData.ListBeginnerGifts;
+        for (int i = gifts.Count - 1; i >= 0; --i)
         {
-            BeginnerGiftContent gift = l[i];
+            BeginnerGiftContent gift = gifts[i];
             // Same "+" and "X" split as PromotionProduct: types below 4 show "+".
             if ((int)gift.Type < 4)
             {
@@ -86,7 +86,7 @@ public class UIBeginnerGift : MonoBehaviour
     private void BuyBtnAnimation(bool enable)
     {
         // Unity's bool conversion, so a destroyed or unassigned button skips the animation.
-        if ((bool)GiftBuyBtn)
+        if (GiftBuyBtn)
         {
             if (enable)
             {

@@ -62,15 +62,11 @@ public class UIPromotion : MonoBehaviour
 
     public void InitPromotion(PromotionData data)
     {
-        PromotionData d = data;
-        List<PromotionPackage> l = d.package;
-        string title = d.uititle;
-        double originPrice = d.originalprice;
-        double nowPrice = d.nowprice;
+        List<PromotionPackage> packages = data.package;
 
-        UpdatePrice(originPrice, nowPrice);
+        UpdatePrice(data.originalprice, data.nowprice);
 
-        int count = l.Count;
+        int count = packages.Count;
         // Shown products are capped at the grid size, 6 with the defaults. ListPromotionProduct
         // needs at least that many entries.
         if (count >= ProductTotalCol * ProductTotalRow)
@@ -91,7 +87,7 @@ public class UIPromotion : MonoBehaviour
 
         for (int i = 0; i < count; i++)
         {
-            PromotionPackage package = l[i];
+            PromotionPackage package = packages[i];
             PromotionType PType = GetPromotionType(package.name, productType);
             PromotionProduct productItem = ListPromotionProduct[i];
             productItem.gameObject.SetActive(true);
@@ -117,7 +113,7 @@ public class UIPromotion : MonoBehaviour
             s.SetTarget(UIRoot.transform);
 
             int money = GlobalManager.DefaultCenter.GetMoney();
-            if ((bool)CoinsTotal) {
+            if (CoinsTotal) {
                 CoinsTotal.text = money.ToString();
             }
         }

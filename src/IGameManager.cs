@@ -1731,7 +1731,7 @@ public class IGameManager : MonoBehaviour {
             bgMusic = StringExtention.RemoveString(bgMusic,new string[]{".mp3"});
             Debug.Log("bgMusic" + bgMusic);
             if (bgMusic != AudioManager.SharedInstance.BGName)
-                AudioManager.SharedInstance.PlayMusic(bgMusic,true,0.4f);
+                AudioManager.SharedInstance.PlayMusic(bgMusic,true,AudioManager.BGMVolume);
 
         });
         

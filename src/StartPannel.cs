@@ -18,7 +18,7 @@ public class StartPannel : MonoBehaviour
         JalvaTia.NotificationDelegateCenter.DefaultCenter.addEventListener(MsgEvent.MsgSound, doEventChangeSound);
         ReflashSound();
 
-        AudioManager.SharedInstance.PlayMusic("sound_main", true, 0.4f);
+        AudioManager.SharedInstance.PlayMusic("sound_main", true, AudioManager.BGMVolume);
     }
 
     void OnDestroy()
@@ -34,7 +34,7 @@ public class StartPannel : MonoBehaviour
         LoadPanel.gameObject.SetActive(false);
 
         if(AudioManager.SharedInstance!= null)
-        AudioManager.SharedInstance.PlayMusic("sound_main", true, 0.4f);
+        AudioManager.SharedInstance.PlayMusic("sound_main", true, AudioManager.BGMVolume);
 
 		VersionName.text = "Version:" + SignatureVerify.GetVersionName ();
     }

@@ -106,7 +106,8 @@ public enum AdsType
 }
 
 /// <summary>
-/// Weight always starts from the heaviest ready adapter; Turn moves the start one step per show.
+/// Weight always starts from the lightest ready adapter (the list is sorted by ascending Weight); Turn
+/// moves the start one step per show.
 /// </summary>
 public enum AdsShowType
 {

@@ -172,17 +172,17 @@ public class UIPromotion : MonoBehaviour
         ListPosition.Clear();
 
         // Any count above 1 is split into two rows. The odd extra product goes on row 0.
-        int everyRow = 1;
+        int rowCount = 1;
         if (count > 1)
         {
-            everyRow = 2;
+            rowCount = 2;
         }
-        int everyEle = count / everyRow;
+        int perRow = count / rowCount;
 
-        for (int row = 0; row < everyRow; row++)
+        for (int row = 0; row < rowCount; row++)
         {
             // For example, count 5 gives row 0 three columns and row 1 two.
-            int col = everyEle + (count % everyRow) * (1 - (row & 1));
+            int col = perRow + (count % rowCount) * (1 - (row & 1));
 
             // Row 0 sits ProductTotalRow-1 spacings below ProductBegin.y. With the defaults that
             // is 27-228 = -201, and row 1 is at 27.

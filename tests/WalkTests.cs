@@ -213,7 +213,7 @@ public class WalkTests
     }
 
     [Fact]
-    public void FightReusltCoversEveryBranchAndGetUpIntRoundsUp()
+    public void FightResultCoversEveryBranchAndGetUpIntRoundsUp()
     {
         using var play = new Play();
         play.NewGame();

@@ -2,8 +2,6 @@ using UnityEngine;
 using System.IO;
 using Common.Cryptography;
 using System.Collections.Generic;
-using System.Diagnostics;
-using Debug = UnityEngine.Debug;
 using System;
 public class IReadSrcMap : MonoBehaviour {
 	// Use this for initialization
